@@ -308,6 +308,7 @@ namespace SelvoTia
 
       this.dataGridViewMessages.DataSource = this.messagesList;
 
+      this.dataGridViewMessages.CurrentCell = null;
       if (dataGridViewMessages.Columns.Contains("buttonAttachment"))
         dataGridViewMessages.Columns.Remove("buttonAttachment");
 
@@ -343,7 +344,7 @@ namespace SelvoTia
         this.dataGridViewMessages.Rows[row1].Cells[0].Style = SnowColor;
         }
 
-      this.dataGridViewMessages.Columns["Type"].Width = 100;
+      this.dataGridViewMessages.Columns["type"].Width = 100;
 
       this.dataGridViewMessages.Columns.Add(buttonAttachmentColumn);
       this.dataGridViewMessages.Columns[this.dataGridViewMessages.Columns.Count - 1].Width = buttonAttachmentColumn.HeaderText.Length * 10;
@@ -513,7 +514,8 @@ namespace SelvoTia
 
             try
             {
-              webClient.DownloadFileAsync(uri, pathSubfolderMK + filenameMK);
+              webClient.DownloadFile(uri, pathSubfolderMK + filenameMK);
+              DownloadAttachmentCompleted(webClient, null);
             }
             catch
             {

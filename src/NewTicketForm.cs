@@ -95,7 +95,7 @@ namespace SelvoTia
             if (!result.Result)
             {
                 MessageBox.Show("Sorry, it's not possible to create a new ticket.\nPlease, try again later or call by phone Northwind Support.");
-                this.Hide();
+                this.Close();
                 t.Abort();
                 return;
             }
@@ -153,7 +153,7 @@ namespace SelvoTia
                 }
 
                 t.Abort();
-                this.Hide();
+                this.Close();
             }
         }
 

@@ -51,6 +51,21 @@ namespace SelvoTia
                             Console.Out.WriteLine("ERROR: invalid number of params, need key id for registration task");
                             break;
                         }
+                    case "client":
+                        // Avvio la finestra dei ticket del cliente o dell'agente
+                        if (commandLine[2] == "customer")
+                        {
+                            Application.Run(new SelvoTiaClientForm(new SelvoTiaRestFuncs(SelvoTiaConfig.CustomerEmail, SelvoTiaConfig.CustomerKeyCode, SelvoTiaRestFuncs.UserType.Customer, SelvoTiaConfig.CustomerServer, SelvoTiaConfig.CustomerCache)));
+                        }
+                        else if (commandLine[2] == "agent")
+                        {
+                            Application.Run(new AgentMainForm(new SelvoTiaRestFuncs(SelvoTiaConfig.AgentEmail, SelvoTiaConfig.AgentKeyCode, SelvoTiaRestFuncs.UserType.Agent, SelvoTiaConfig.AgentServer, SelvoTiaConfig.AgentCache)));
+                        }
+                        else
+                        {
+                            Console.Out.WriteLine("ERROR: invalid params, need customer or agent for client task");
+                        }
+                        break;
                     default:
                         Console.Out.WriteLine("ERROR: invalid number of params, no task provided");
                         break;

@@ -41,7 +41,7 @@ namespace SelvoTia
         private void InitializeComponent()
         {
             System.Windows.Forms.DataGridViewCellStyle dataGridViewCellStyle1 = new System.Windows.Forms.DataGridViewCellStyle();
-            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(SelvoTia.AgentMainForm));
+            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(AgentMainForm));
             this.dataGridViewTickets = new System.Windows.Forms.DataGridView();
             this.buttonCheckUpdate = new System.Windows.Forms.Button();
             this.buttonNewTicket = new System.Windows.Forms.Button();
@@ -214,6 +214,7 @@ namespace SelvoTia
 
         private void backgroundWorker_RunWorkerCompleted(object sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
         {
+            dataGridViewTickets.CurrentCell = null;
             if (dataGridViewTickets.Columns.Contains("buttonshow"))
             {
                 dataGridViewTickets.Columns.Remove("buttonshow");

@@ -62,6 +62,7 @@ namespace SelvoTia
 
         private void CreateDataGridTickets()
         {
+            dataGridViewTickets.CurrentCell = null;
             if (dataGridViewTickets.Columns.Contains("buttonshow"))
             {
                 dataGridViewTickets.Columns.Remove("buttonshow");
@@ -237,7 +238,7 @@ namespace SelvoTia
         /// </summary>
         private void InitializeComponent()
         {
-            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(SelvoTia.SelvoTiaClientForm));
+            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(SelvoTiaClientForm));
             System.Windows.Forms.DataGridViewCellStyle dataGridViewCellStyle1 = new System.Windows.Forms.DataGridViewCellStyle();
             System.Windows.Forms.DataGridViewCellStyle dataGridViewCellStyle2 = new System.Windows.Forms.DataGridViewCellStyle();
             this.buttonCancel = new System.Windows.Forms.Button();

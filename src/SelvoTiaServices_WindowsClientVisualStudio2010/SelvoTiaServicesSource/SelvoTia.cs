@@ -702,7 +702,7 @@ namespace SelvoTia
                     }
                 }
                 newThread.Abort();
-                this.Hide();
+                this.Close();
             }
         }
 
