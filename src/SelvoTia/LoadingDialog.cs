@@ -13,7 +13,6 @@ namespace SelvoTia
         public LoadingDialog()
         {
             this.pictureBoxLoading = new PictureBox();
-            this.pictureBoxLoading.Image = Properties.Resources.loading;
             this.pictureBoxLoading.Dock = DockStyle.Fill;
             this.pictureBoxLoading.SizeMode = PictureBoxSizeMode.CenterImage;
             this.timerCaller = new System.Windows.Forms.Timer();
@@ -31,11 +30,15 @@ namespace SelvoTia
         // Callers show this window on a thread of their own and end that thread with Thread.Abort.
         // Under Mono an abort that lands in a window's message loop leaves the program's other windows
         // broken, so the window runs on a thread that nobody aborts and goes away once the caller's
-        // thread has ended; the caller's thread only waits here.
+        // thread has ended; the caller's thread only waits here, and the image is read on the window's.
         public new DialogResult ShowDialog()
         {
             caller = Thread.CurrentThread;
-            Thread window = new Thread(() => Application.Run(this));
+            Thread window = new Thread(() =>
+            {
+                this.pictureBoxLoading.Image = Properties.Resources.loading;
+                Application.Run(this);
+            });
             window.IsBackground = true;
             window.SetApartmentState(ApartmentState.STA);
             window.Start();

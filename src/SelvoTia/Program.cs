@@ -14,6 +14,8 @@ namespace SelvoTia
         [STAThread]
         static void Main()
         {
+            // Mono's X input-method code crashes when windows are made on several threads, as LoadingDialog does
+            Environment.SetEnvironmentVariable("MONO_WINFORMS_XIM_STYLE", "disabled");
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
 
