@@ -1,0 +1,169 @@
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Windows.Forms;
+using Xunit;
+
+namespace SelvoTia.Tests
+{
+    // The agent's windows: jobs 8 to 10.
+    public class AgentTests
+    {
+        public AgentTests()
+        {
+            Helpdesk.Start();
+        }
+
+        static DataGridView Grid(Form form)
+        {
+            return form.Controls.OfType<DataGridView>().Single();
+        }
+
+        static DataGridViewRow Row(DataGridView grid, string subject)
+        {
+            return grid.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells["contents"].Value == subject);
+        }
+
+        [Fact]
+        public void TheTicketListShowsEveryCustomersTicketsWithTheirStatusAndReloads()
+        {
+            SelvoTiaRestFuncs agent = Helpdesk.Agent();
+            string open = Helpdesk.NewCustomer("Carla").CustomerTicketNew("Carla's ticket").Data["id"];
+            string inWork = Helpdesk.NewCustomer("Dario").CustomerTicketNew("Dario's ticket").Data["id"];
+            agent.AgentTicketNewNote(inWork, "Looking", "0");
+
+            Ui.Run(() =>
+            {
+                AgentMainForm form = Ui.Show(new AgentMainForm(agent));
+                DataGridView grid = Grid(form);
+                Ui.WaitLoaded(form, () => grid.Columns.Contains("buttonshow"));
+                Assert.Equal("OPEN", Row(grid, "Carla's ticket").Cells["ticket_status_id"].Value);
+                Assert.Equal(Color.Red, Row(grid, "Carla's ticket").Cells["ticket_status_id"].Style.BackColor);
+                Assert.Equal("IN WORK", Row(grid, "Dario's ticket").Cells["ticket_status_id"].Value);
+                Assert.Equal(Color.Yellow, Row(grid, "Dario's ticket").Cells["ticket_status_id"].Style.BackColor);
+
+                Helpdesk.NewCustomer("Elsa").CustomerTicketNew("Elsa's ticket");
+                grid.CurrentCell = grid.Rows[0].Cells["buttonshow"];
+                Ui.Click(form, "buttonCheckUpdate");
+                Ui.WaitLoaded(form, () => grid.Rows.Cast<DataGridViewRow>().Any(r => (string)r.Cells["contents"].Value == "Elsa's ticket"));
+                Ui.Click(form, "buttonCancel");
+                Ui.WaitFor(() => form.IsDisposed);
+            });
+        }
+
+        [Fact]
+        public void ANewTicketForAChosenCustomerCarriesItsMessageAndFiles()
+        {
+            SelvoTiaRestFuncs customer = Helpdesk.NewCustomer("Fabio");
+            string attachment = Helpdesk.File("trace.log", "trace");
+            Ui.Run(() =>
+            {
+                AgentMainForm form = Ui.Show(new AgentMainForm(Helpdesk.Agent()));
+                Ui.WaitLoaded(form, () => true);
+                Ui.OnOpen<NewTicketForm>(ticket =>
+                {
+                    Ui.OnOpen<CustomerSelectionForm>(selection =>
+                    {
+                        DataGridView customers = Grid(selection);
+                        Ui.WaitLoaded(selection, () => customers.Rows.Count > 0);
+                        customers.CurrentCell = customers.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells["email"].Value == customer.Username).Cells["email"];
+                        Ui.Click(selection, "buttonSelect");
+                    });
+                    Ui.Click(ticket, "buttonSelectCustomer");
+                    Assert.Equal("Fabio Bianchi, Acme, " + customer.Username, Ui.Field<TextBox>(ticket, "textBoxFromCustomer").Text);
+                    Ui.Field<TextBox>(ticket, "textBoxSubject").Text = "Licence renewal";
+                    Ui.Field<RichTextBox>(ticket, "textControl").Text = "Your licence ends soon.";
+                    Ui.PickFile(Ui.Field<OpenFileDialog>(ticket, "openFileDialog"), attachment);
+                    Ui.Click(ticket, "buttonAddAttachment");
+                    Ui.Click(ticket, "buttonSubmit");
+                });
+                Ui.Click(form, "buttonNewTicket");
+                Ui.WaitLoaded(form, () => Grid(form).Rows.Cast<DataGridViewRow>().Any(r => (string)r.Cells["contents"].Value == "Licence renewal"));
+                Assert.True(form.Enabled);
+            });
+
+            var ticketId = customer.CustomerTickets().Collections["tickets"].Single()["id_ticket"];
+            var message = customer.CustomerTicketMessages(ticketId).Collections["messages"].Single();
+            Assert.Equal(new[] { "Licence renewal", "1", "0" }, new[] { message["contents"], message["attachment"], message["created_by_customer"] });
+            string path = ticketId + "/" + message["id_message"];
+            Assert.Contains("Your licence ends soon.", Encoding.UTF8.GetString(Helpdesk.Download(customer, "/customer/download/docx/" + path)));
+            Assert.NotEmpty(Helpdesk.Download(customer, "/customer/download/message/zip/" + path));
+        }
+
+        [Fact]
+        public void WithoutACustomerNoTicketIsOpened()
+        {
+            string message = null;
+            int before = Helpdesk.Agent().AgentTickets().Collections["tickets"].Count;
+            Ui.Run(() =>
+            {
+                NewTicketForm form = Ui.Show(new NewTicketForm(Helpdesk.Agent()));
+                Ui.Field<TextBox>(form, "textBoxSubject").Text = "Nobody's";
+                Ui.OnMessage(text => message = text);
+                Ui.Click(form, "buttonSubmit");
+                Assert.True(form.Visible);
+                form.Close();
+            });
+            Assert.Equal("Please, select a customer.", message);
+            Assert.Equal(before, Helpdesk.Agent().AgentTickets().Collections["tickets"].Count);
+        }
+
+        [Fact]
+        public void TheBoardShowsMessagesAndNotesExtractsTheZipAndPostsANote()
+        {
+            SelvoTiaRestFuncs customer = Helpdesk.NewCustomer("Gina");
+            SelvoTiaRestFuncs agent = Helpdesk.Agent();
+            string ticketId = customer.CustomerTicketNew("Crash").Data["id"];
+            string messageId = customer.CustomerTicketNewMessage(ticketId, "Crash", "1").Data["id"];
+            Helpdesk.Upload("m.rtf", @"{\rtf1 It crashes at start.}", (folder, name) => customer.CustomerTicketMessageUploadDocx(ticketId, messageId, folder, name));
+            Helpdesk.Upload("m.zip", "dump", (folder, name) => customer.CustomerTicketMessageUploadZip(ticketId, messageId, folder, name));
+            agent.AgentTicketNewNote(ticketId, "Known bug", "0");
+            string export = Helpdesk.NewFolder();
+
+            Ui.Run(() =>
+            {
+                var form = Ui.Show(new AgentMessagesNotesBoard(agent, ticketId));
+                DataGridView grid = Grid(form);
+                RichTextBox text = Ui.Field<RichTextBox>(form, "textControl");
+                Ui.WaitLoaded(form, () => grid.Rows.Count == 2 && text.Text == "It crashes at start.");
+                DataGridViewRow row = grid.Rows[0];
+                Assert.Equal(new object[] { SelvoTiaMessage.Type.Message, "Gina Bianchi", customer.Username, customer.Password, "Customer" },
+                    new[] { "type", "customer_name", "customer_email", "customer_key_code", "created_by_customer" }.Select(c => row.Cells[c].Value));
+                Assert.Equal(SelvoTiaMessage.Type.Note, grid.Rows[1].Cells["type"].Value);
+
+                Ui.PickFolder(Ui.Field<FolderBrowserDialog>(form, "folderBrowserDialog"), export);
+                grid.CurrentCell = grid.Rows[0].Cells["buttonAttachment"];
+                typeof(AgentMessagesNotesBoard).GetMethod("dataGridViewMessages_CellContentClick", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(form, new object[] { grid, new DataGridViewCellEventArgs(14, 0) });
+                Assert.Equal("dump", File.ReadAllText(export + "\\" + messageId + ".zip"));
+
+                Ui.OnOpen<NewMessageOrNoteForm>(note =>
+                {
+                    Ui.Field<TextBox>(note, "textBoxSubject").Text = "Fixed in 2.1";
+                    Ui.Click(note, "buttonSubmit");
+                });
+                Ui.Click(form, "buttonNewNote");
+                Ui.WaitLoaded(form, () => grid.Rows.Count == 3);
+                Assert.Equal("Fixed in 2.1", grid.Rows[2].Cells["contents"].Value);
+                Assert.True(form.Enabled);
+            });
+            Assert.Equal("2", agent.AgentTickets().Collections["tickets"].Single(t => t["id_ticket"] == ticketId)["n_notes"]);
+        }
+
+        [Fact]
+        public void APostThatFailsSaysSoAndClosesTheEditor()
+        {
+            string message = null;
+            Ui.Run(() =>
+            {
+                var form = Ui.Show(new NewMessageOrNoteForm(Helpdesk.Agent(), "999999", true));
+                Ui.OnMessage(text => message = text);
+                Ui.Click(form, "buttonSubmit");
+                Ui.WaitFor(() => !form.Visible);
+            });
+            Assert.StartsWith("Sorry, it's not possibile to create a new message.", message);
+        }
+    }
+}
