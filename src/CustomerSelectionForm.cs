@@ -34,7 +34,6 @@ namespace SelvoTia
 
             this.dataGridViewCustomers.AllowUserToAddRows = false;
             this.dataGridViewCustomers.AllowUserToDeleteRows = false;
-            this.dataGridViewCustomers.AutoSizeColumnsMode = System.Windows.Forms.DataGridViewAutoSizeColumnsMode.AllCells;
             this.dataGridViewCustomers.Location = new System.Drawing.Point(12, 12);
             this.dataGridViewCustomers.Size = new System.Drawing.Size(760, 300);
             this.dataGridViewCustomers.MultiSelect = false;
@@ -105,6 +104,7 @@ namespace SelvoTia
             {
                 column.Visible = new[] { "first_name", "last_name", "key_code", "company", "email", "city", "country" }.Contains(column.Name);
             }
+            dataGridViewCustomers.AutoResizeColumns();
             t.Abort();
         }
 

@@ -1,7 +1,6 @@
 using System.Drawing;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
 using Xunit;
@@ -14,11 +13,6 @@ namespace SelvoTia.Tests
         public AgentTests()
         {
             Helpdesk.Start();
-        }
-
-        static DataGridView Grid(Form form)
-        {
-            return form.Controls.OfType<DataGridView>().Single();
         }
 
         static DataGridViewRow Row(DataGridView grid, string subject)
@@ -37,7 +31,7 @@ namespace SelvoTia.Tests
             Ui.Run(() =>
             {
                 AgentMainForm form = Ui.Show(new AgentMainForm(agent));
-                DataGridView grid = Grid(form);
+                DataGridView grid = Ui.Grid(form);
                 Ui.WaitLoaded(form, () => grid.Columns.Contains("buttonshow"));
                 Assert.Equal("OPEN", Row(grid, "Carla's ticket").Cells["ticket_status_id"].Value);
                 Assert.Equal(Color.Red, Row(grid, "Carla's ticket").Cells["ticket_status_id"].Style.BackColor);
@@ -66,7 +60,7 @@ namespace SelvoTia.Tests
                 {
                     Ui.OnOpen<CustomerSelectionForm>(selection =>
                     {
-                        DataGridView customers = Grid(selection);
+                        DataGridView customers = Ui.Grid(selection);
                         Ui.WaitLoaded(selection, () => customers.Rows.Count > 0);
                         customers.CurrentCell = customers.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells["email"].Value == customer.Username).Cells["email"];
                         Ui.Click(selection, "buttonSelect");
@@ -80,7 +74,7 @@ namespace SelvoTia.Tests
                     Ui.Click(ticket, "buttonSubmit");
                 });
                 Ui.Click(form, "buttonNewTicket");
-                Ui.WaitLoaded(form, () => Grid(form).Rows.Cast<DataGridViewRow>().Any(r => (string)r.Cells["contents"].Value == "Licence renewal"));
+                Ui.WaitLoaded(form, () => Ui.Grid(form).Rows.Cast<DataGridViewRow>().Any(r => (string)r.Cells["contents"].Value == "Licence renewal"));
                 Assert.True(form.Enabled);
             });
 
@@ -125,7 +119,7 @@ namespace SelvoTia.Tests
             Ui.Run(() =>
             {
                 var form = Ui.Show(new AgentMessagesNotesBoard(agent, ticketId));
-                DataGridView grid = Grid(form);
+                DataGridView grid = Ui.Grid(form);
                 RichTextBox text = Ui.Field<RichTextBox>(form, "textControl");
                 Ui.WaitLoaded(form, () => grid.Rows.Count == 2 && text.Text == "It crashes at start.");
                 DataGridViewRow row = grid.Rows[0];
@@ -133,10 +127,7 @@ namespace SelvoTia.Tests
                     new[] { "type", "customer_name", "customer_email", "customer_key_code", "created_by_customer" }.Select(c => row.Cells[c].Value));
                 Assert.Equal(SelvoTiaMessage.Type.Note, grid.Rows[1].Cells["type"].Value);
 
-                Ui.PickFolder(Ui.Field<FolderBrowserDialog>(form, "folderBrowserDialog"), export);
-                grid.CurrentCell = grid.Rows[0].Cells["buttonAttachment"];
-                typeof(AgentMessagesNotesBoard).GetMethod("dataGridViewMessages_CellContentClick", BindingFlags.Instance | BindingFlags.NonPublic)
-                    .Invoke(form, new object[] { grid, new DataGridViewCellEventArgs(14, 0) });
+                Ui.Extract(form, 0, export);
                 Assert.Equal("dump", File.ReadAllText(export + "\\" + messageId + ".zip"));
 
                 Ui.OnOpen<NewMessageOrNoteForm>(note =>

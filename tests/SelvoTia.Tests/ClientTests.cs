@@ -18,11 +18,6 @@ namespace SelvoTia.Tests
             Helpdesk.Start();
         }
 
-        static DataGridView Grid(Form form)
-        {
-            return form.Controls.OfType<DataGridView>().Single();
-        }
-
         [Fact]
         public void TheTicketListShowsEachStatusInItsColourAndReloads()
         {
@@ -34,7 +29,7 @@ namespace SelvoTia.Tests
             Ui.Run(() =>
             {
                 SelvoTiaClientForm form = Ui.Show(new SelvoTiaClientForm(customer));
-                DataGridView grid = Grid(form);
+                DataGridView grid = Ui.Grid(form);
                 Ui.WaitLoaded(form, () => grid.Rows.Count == 2 && grid.Columns.Contains("buttonshow"));
                 Assert.Equal(new[] { "OPEN", "IN WORK" }, grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells["ticket_status_id"].Value));
                 Assert.Equal(new[] { Color.Red, Color.Yellow }, grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells["ticket_status_id"].Style.BackColor));
@@ -66,8 +61,8 @@ namespace SelvoTia.Tests
                     Ui.Click(request, "buttonSubmit");
                 });
                 Ui.Click(form, "buttonNewSupportRequest");
-                Ui.WaitLoaded(form, () => Grid(form).Rows.Count == 1);
-                Assert.Equal("Printer jams", Grid(form).Rows[0].Cells["contents"].Value);
+                Ui.WaitLoaded(form, () => Ui.Grid(form).Rows.Count == 1);
+                Assert.Equal("Printer jams", Ui.Grid(form).Rows[0].Cells["contents"].Value);
                 Assert.True(form.Enabled);
             });
 
@@ -99,17 +94,14 @@ namespace SelvoTia.Tests
             Ui.Run(() =>
             {
                 SelvoTiaShowMessagesForm form = Ui.Show(new SelvoTiaShowMessagesForm(customer, ticketId));
-                DataGridView grid = Grid(form);
+                DataGridView grid = Ui.Grid(form);
                 RichTextBox text = Ui.Field<RichTextBox>(form, "textControl");
                 Ui.WaitLoaded(form, () => grid.Rows.Count == 2 && text.Text == "Scanner is slow.");
                 Assert.Equal(new[] { "Customer", "Support" }, grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells["created_by_customer"].Value));
                 grid.CurrentCell = grid.Rows[1].Cells["contents"];
                 Ui.WaitFor(() => text.Text == "Update the driver.");
 
-                Ui.PickFolder(Ui.Field<FolderBrowserDialog>(form, "folderBrowserDialog"), export);
-                grid.CurrentCell = grid.Rows[0].Cells["buttonAttachment"];
-                typeof(SelvoTiaShowMessagesForm).GetMethod("dataGridViewMessages_CellContentClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-                    .Invoke(form, new object[] { grid, new DataGridViewCellEventArgs(grid.Columns["buttonAttachment"].Index, 0) });
+                Ui.Extract(form, 0, export);
                 Assert.Equal("zip bytes", File.ReadAllText(Path.Combine(export, first + ".zip")));
 
                 Ui.OnOpen<SelvoTiaNewMessageForm>(request =>

@@ -218,5 +218,24 @@ namespace SelvoTia.Tests
         {
             Field<System.Windows.Forms.Button>(form, button).PerformClick();
         }
+
+        public static void Call(object target, string method, params object[] arguments)
+        {
+            target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, arguments);
+        }
+
+        public static DataGridView Grid(Form form)
+        {
+            return form.Controls.OfType<DataGridView>().Single();
+        }
+
+        // Clicks Extract in a row of a message window and chooses the folder in its folder dialog.
+        public static void Extract(Form form, int row, string folder)
+        {
+            PickFolder(Field<FolderBrowserDialog>(form, "folderBrowserDialog"), folder);
+            DataGridView grid = Grid(form);
+            grid.CurrentCell = grid.Rows[row].Cells["buttonAttachment"];
+            Call(form, "dataGridViewMessages_CellContentClick", grid, new DataGridViewCellEventArgs(grid.CurrentCell.ColumnIndex, row));
+        }
     }
 }

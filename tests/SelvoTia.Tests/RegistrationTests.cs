@@ -23,8 +23,7 @@ namespace SelvoTia.Tests
             for (int i = 0; i < Fields.Length; i++)
             {
                 Ui.Field<TextBox>(form, "textBox" + Fields[i]).Text = values[i];
-                typeof(SelvoTiaRegistrationForm).GetMethod("textBox" + Fields[i] + "_Validating", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-                    .Invoke(form, new object[] { null, new CancelEventArgs() });
+                Ui.Call(form, "textBox" + Fields[i] + "_Validating", null, new CancelEventArgs());
             }
             Ui.Field<ComboBox>(form, "comboBoxCountry").SelectedItem = chooseCountry ? SelvoTia.CountryIT : "------";
             Ui.Field<ComboBox>(form, "comboBoxLang").SelectedItem = SelvoTia.LangEN;
