@@ -26,7 +26,7 @@ namespace HelpdeskServer
         public Server(string prefix, string agentEmail, string agentKey)
         {
             listener.Prefixes.Add(prefix);
-            basePath = new Uri(prefix.Replace("*", "localhost").Replace("+", "localhost")).AbsolutePath;
+            basePath = new Uri(prefix).AbsolutePath;
             agentLogin = agentEmail + ":" + agentKey;
         }
 
