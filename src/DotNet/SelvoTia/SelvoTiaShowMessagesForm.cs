@@ -184,12 +184,13 @@ namespace SelvoTia
         private void dataGridViewMessages_RowEnter(object sender, DataGridViewCellEventArgs e)
         {
             SelvoTiaMessage message = messagesList[e.RowIndex];
-            string fileName = CachePath(message) + message.id_message + ".rtf";
+            string cachePath = CachePath(message);
+            string fileName = cachePath + message.id_message + ".rtf";
             try
             {
                 if (!File.Exists(fileName))
                 {
-                    Directory.CreateDirectory(CachePath(message));
+                    Directory.CreateDirectory(cachePath);
                     Download("docx/" + ticketId + "/" + message.id_message, fileName);
                 }
                 textControl.Load(fileName, TXTextControl.StreamType.RichTextFormat);
@@ -214,18 +215,19 @@ namespace SelvoTia
             if (folderBrowserDialog.ShowDialog() != DialogResult.OK)
                 return;
 
-            string fileName = message.id_message + ".zip";
-            string exportFileName = Path.Combine(folderBrowserDialog.SelectedPath, fileName);
+            string cachePath = CachePath(message);
+            string cachedFileName = cachePath + message.id_message + ".zip";
+            string exportFileName = Path.Combine(folderBrowserDialog.SelectedPath, message.id_message + ".zip");
             if (File.Exists(exportFileName) && MessageBox.Show("The file already exist.\nDo you like to overwrite it?", "Notice", MessageBoxButtons.YesNo) != DialogResult.Yes)
                 return;
             try
             {
-                if (!File.Exists(CachePath(message) + fileName))
+                if (!File.Exists(cachedFileName))
                 {
-                    Directory.CreateDirectory(CachePath(message));
-                    Download("message/zip/" + ticketId + "/" + message.id_message, CachePath(message) + fileName);
+                    Directory.CreateDirectory(cachePath);
+                    Download("message/zip/" + ticketId + "/" + message.id_message, cachedFileName);
                 }
-                File.Copy(CachePath(message) + fileName, exportFileName, true);
+                File.Copy(cachedFileName, exportFileName, true);
             }
             catch
             {
