@@ -20,7 +20,7 @@ namespace SelvoTia.Tests
         public const string AgentEmail = "agent@example.com";
         public const string AgentKey = "AGENT-KEY";
         public static readonly string Url;
-        public static readonly string Temp = Path.Combine(Path.GetTempPath(), "selvotia-tests", Guid.NewGuid().ToString("N"));
+        public static readonly string Temp = Path.Combine(Path.GetTempPath(), "selvotia-tests-" + Guid.NewGuid().ToString("N"));
 
         static Helpdesk()
         {

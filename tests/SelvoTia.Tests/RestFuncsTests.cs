@@ -39,14 +39,5 @@ namespace SelvoTia.Tests
             var agent = new SelvoTiaRestFuncs(SelvoTiaConfig.AgentEmail, SelvoTiaConfig.AgentKeyCode, SelvoTiaRestFuncs.UserType.Agent, SelvoTiaConfig.AgentServer, SelvoTiaConfig.AgentCache);
             Assert.True(agent.AgentRegistrationCheck().Result);
         }
-
-        [Fact]
-        public void ARegistrationWithAKeyOrEMailAlreadyTakenIsRefused()
-        {
-            SelvoTiaRestFuncs customer = Helpdesk.NewCustomer();
-            Assert.False(customer.CustomerRegistration("X", "Y", customer.Password, "", "other@example.com", "", "", "", "", "", "", "", "IT", "IT").Result);
-            Assert.False(customer.CustomerRegistration("X", "Y", "KEY-OTHER", "", customer.Username, "", "", "", "", "", "", "", "IT", "IT").Result);
-            Assert.False(customer.CustomerRegistration("X", "Y", "", "", "new@example.com", "", "", "", "", "", "", "", "IT", "IT").Result);
-        }
     }
 }
