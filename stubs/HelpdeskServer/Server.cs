@@ -54,11 +54,6 @@ namespace HelpdeskServer
             }) { IsBackground = true }.Start();
         }
 
-        public void Stop()
-        {
-            listener.Stop();
-        }
-
         void Handle(HttpListenerContext context)
         {
             HttpListenerRequest request = context.Request;
@@ -98,7 +93,6 @@ namespace HelpdeskServer
 
             Dictionary<string, string> ticket = ids.Count == 0 ? null : tickets.FirstOrDefault(t => t["id_ticket"] == ids[0] && (agent || t["customer_id"] == customer["id_customer"]));
             Dictionary<string, string> form = Form(body);
-            var data = new Dictionary<string, string>();
             switch ((agent ? "agent:" : "customer:") + route)
             {
                 case "customer:registration/check":
