@@ -355,6 +355,8 @@ namespace SelvoTia
       this.dataGridViewMessages.Focus();
 
       t.Abort();
+      if (e.Error != null)
+        MessageBox.Show("Please, the following is a debug message: " + e.Error.Message);
     }
 
     private void dataGridViewMessages_RowEnter(object sender, DataGridViewCellEventArgs e)
@@ -418,7 +420,7 @@ namespace SelvoTia
 
         try
         {
-          webClient.DownloadFileAsync(uri, filenameMK);
+          webClient.DownloadFileAsync(uri, filenameMK, filenameMK);
         }
         catch
         {
@@ -432,10 +434,13 @@ namespace SelvoTia
     {
       this.labelDownload.Hide();
       this.progressBarDownload.Hide();
+      ((WebClient)sender).Dispose();
+      if (e.Error != null)
+        File.Delete((string)e.UserState);
 
       try
       {
-        textControl.Load(this.ipc_filename, TXTextControl.StreamType.RichTextFormat);
+        textControl.Load((string)e.UserState, TXTextControl.StreamType.RichTextFormat);
       }
       catch
       {
@@ -495,7 +500,8 @@ namespace SelvoTia
           string pathSubfolderMK = this.restFuncs.Archive + "\\ticket\\" + this.messagesList[e.RowIndex].ticket_id + "\\" + subdir + "\\" +  this.messagesList[e.RowIndex].id_message + "\\";
           string filenameMK = this.messagesList[e.RowIndex].id_message + ".zip";
 
-          folderBrowserDialog.ShowDialog();
+          if (folderBrowserDialog.ShowDialog() != DialogResult.OK)
+            return;
           string export_directory = folderBrowserDialog.SelectedPath + "\\";
           if (!File.Exists(pathSubfolderMK + filenameMK))
           {
@@ -520,6 +526,11 @@ namespace SelvoTia
             catch
             {
               MessageBox.Show("Sorry, it is not possible to download the attachments.\nPlease try it again later or contact by phone ARC+ Support.");
+              return;
+            }
+            finally
+            {
+              webClient.Dispose();
             }
           }
 

@@ -56,6 +56,7 @@ namespace SelvoTia
             selectedCustomerId = csf.SelectedCustomerID;
             selectedCustomerInfo = csf.SelectedCustomerInfo;
             textBoxFromCustomer.Text = selectedCustomerInfo;
+            csf.Dispose();
         }
 
         private void buttonAddAttachment_Click(object sender, EventArgs e)
@@ -66,7 +67,7 @@ namespace SelvoTia
             openFileDialog.ShowDialog();
             string fullFileName = openFileDialog.FileName;
 
-            if(fullFileName != "")
+            if(fullFileName != "" && !filesToAttach.Contains(fullFileName))
             {
                 if (filesToAttach.Contains("---"))
                     filesToAttach.Remove("---");
@@ -83,77 +84,86 @@ namespace SelvoTia
         {
             t = new Thread(ts);
             t.Start();
-            string areAttachmentsString = "0";
-            if (selectedCustomerId == "0")
+            try
             {
-                t.Abort();
-                MessageBox.Show("Please, select a customer.");
-                buttonSelectCustomer.Focus();
-                return;
-            }
-            SelvoTiaResult result = restFuncs.AgentTicketNew(selectedCustomerId, textBoxSubject.Text);
-            if (!result.Result)
-            {
-                MessageBox.Show("Sorry, it's not possible to create a new ticket.\nPlease, try again later or call by phone Northwind Support.");
-                this.Close();
-                t.Abort();
-                return;
-            }
-            ticketId = result.Data["id"];
-
-            using (ZipFile zip = new ZipFile())
-            {
-                if (areAttachments)
+                string areAttachmentsString = "0";
+                if (selectedCustomerId == "0")
                 {
-                    areAttachmentsString = "1";
-                    for (int i = 0; i < filesToAttach.Count; i++)
-                        zip.AddFile(filesToAttach[i]);
-
-                    if (Directory.Exists(Application.StartupPath + @"\TMP\"))
-                    {
-                        if(File.Exists(Application.StartupPath + @"\TMP\Attachments.zip"))
-                            File.Delete(Application.StartupPath + @"\TMP\Attachments.zip");
-                    }
-                    else
-                        Directory.CreateDirectory(Application.StartupPath + @"\TMP\");
-                    zip.Save(Application.StartupPath + @"\TMP\Attachments.zip");
+                    t.Abort();
+                    MessageBox.Show("Please, select a customer.");
+                    buttonSelectCustomer.Focus();
+                    return;
                 }
-
-                TXTextControl.SaveSettings saveSettings = new TXTextControl.SaveSettings();
-                Directory.CreateDirectory(Application.StartupPath + @"\TMP\");
-                textControl.Save(Application.StartupPath + @"\TMP\Message.rtf", TXTextControl.StreamType.RichTextFormat, saveSettings);
-
-                SelvoTiaResult result_Message = restFuncs.AgentTicketNewMessage(ticketId, textBoxSubject.Text, areAttachmentsString);
-
-                if (result_Message.Result)
+                SelvoTiaResult result = restFuncs.AgentTicketNew(selectedCustomerId, textBoxSubject.Text);
+                if (!result.Result)
                 {
-                    SelvoTiaResult start = restFuncs.AgentTicketMessageUploadDocx(ticketId, result_Message.Data["id"], Application.StartupPath + @"\TMP\", "Message.rtf");
-                    if (start.Result)
-                    {
-                        string archivingPath = restFuncs.Archive + @"\ticket\" + ticketId + @"\message\" + result_Message.Data["id"];
-                        Directory.CreateDirectory(archivingPath);
-                        File.Copy(Application.StartupPath + @"\TMP\Message.rtf", archivingPath + @"\" + result_Message.Data["id"] + ".rtf");
+                    MessageBox.Show("Sorry, it's not possible to create a new ticket.\nPlease, try again later or call by phone Northwind Support.");
+                    this.Close();
+                    t.Abort();
+                    return;
+                }
+                ticketId = result.Data["id"];
 
-                        if (areAttachments)
+                using (ZipFile zip = new ZipFile())
+                {
+                    if (areAttachments)
+                    {
+                        areAttachmentsString = "1";
+                        for (int i = 0; i < filesToAttach.Count; i++)
+                            zip.AddFile(filesToAttach[i]);
+
+                        if (Directory.Exists(Application.StartupPath + @"\TMP\"))
                         {
-                            restFuncs.AgentTicketMessageUploadZip(ticketId, result_Message.Data["id"], Application.StartupPath + @"\TMP\", "Attachments.zip");
-                            File.Copy(Application.StartupPath + @"\TMP\Attachments.zip", archivingPath + @"\" + result_Message.Data["id"] + ".zip");
+                            if(File.Exists(Application.StartupPath + @"\TMP\Attachments.zip"))
+                                File.Delete(Application.StartupPath + @"\TMP\Attachments.zip");
+                        }
+                        else
+                            Directory.CreateDirectory(Application.StartupPath + @"\TMP\");
+                        zip.Save(Application.StartupPath + @"\TMP\Attachments.zip");
+                    }
+
+                    TXTextControl.SaveSettings saveSettings = new TXTextControl.SaveSettings();
+                    Directory.CreateDirectory(Application.StartupPath + @"\TMP\");
+                    textControl.Save(Application.StartupPath + @"\TMP\Message.rtf", TXTextControl.StreamType.RichTextFormat, saveSettings);
+
+                    SelvoTiaResult result_Message = restFuncs.AgentTicketNewMessage(ticketId, textBoxSubject.Text, areAttachmentsString);
+
+                    if (result_Message.Result)
+                    {
+                        SelvoTiaResult start = restFuncs.AgentTicketMessageUploadDocx(ticketId, result_Message.Data["id"], Application.StartupPath + @"\TMP\", "Message.rtf");
+                        if (start.Result)
+                        {
+                            string archivingPath = restFuncs.Archive + @"\ticket\" + ticketId + @"\message\" + result_Message.Data["id"];
+                            Directory.CreateDirectory(archivingPath);
+                            File.Copy(Application.StartupPath + @"\TMP\Message.rtf", archivingPath + @"\" + result_Message.Data["id"] + ".rtf");
+
+                            if (areAttachments)
+                            {
+                                if (restFuncs.AgentTicketMessageUploadZip(ticketId, result_Message.Data["id"], Application.StartupPath + @"\TMP\", "Attachments.zip").Result)
+                                    File.Copy(Application.StartupPath + @"\TMP\Attachments.zip", archivingPath + @"\" + result_Message.Data["id"] + ".zip");
+                                else
+                                    MessageBox.Show("Sorry, it's not possibile to create a new message\nPlease verify that the dimension of the message and attachments are not bigger than 20MB.\nPlease, try it again later or call by phone Northwind Support Team.");
+                            }
+                        }
+                        else
+                        {
+                            MessageBox.Show("Sorry, it's not possibile to create a new message\nPlease verify that the dimension of the message and attachments are not bigger than 20MB.\nPlease, try it again later or call by phone Northwind Support Team.");
+                            this.Hide();
                         }
                     }
                     else
                     {
-                        MessageBox.Show("Sorry, it's not possibile to create a new message\nPlease verify that the dimension of the message and attachments are not bigger than 20MB.\nPlease, try it again later or call by phone Northwind Support Team.");
+                        MessageBox.Show("Sorry, it's not possibile to create a new message.\nPlease, try it again later or call by phone Northwind Support Team.");
                         this.Hide();
                     }
-                }
-                else
-                {
-                    MessageBox.Show("Sorry, it's not possibile to create a new message.\nPlease, try it again later or call by phone Northwind Support Team.");
-                    this.Hide();
-                }
 
+                    t.Abort();
+                    this.Close();
+                }
+            }
+            finally
+            {
                 t.Abort();
-                this.Close();
             }
         }
 

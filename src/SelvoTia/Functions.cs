@@ -122,10 +122,12 @@ namespace SelvoTia
         {
             try
             {
-                var wc = new WebClient();
-                wc.Headers["Authorization"] = this.basicAuth;
-                var json = wc.DownloadString(this.Url + path);
-                return JsonConvert.DeserializeObject<SelvoTiaResult>(json);
+                using (var wc = new WebClient())
+                {
+                    wc.Headers["Authorization"] = this.basicAuth;
+                    var json = wc.DownloadString(this.Url + path);
+                    return JsonConvert.DeserializeObject<SelvoTiaResult>(json);
+                }
             }
             catch (Exception)
             {
@@ -144,12 +146,15 @@ namespace SelvoTia
                     postRequestParameters = PostRequestParameters(parameters);
                 }
                 byte[] bytesData = Encoding.UTF8.GetBytes(postRequestParameters);
-                WebClient wc = new WebClient();
-                wc.Headers["Authorization"] = this.basicAuth;
-                byte[] response = wc.UploadData(url + path, bytesData);
-                string result = Encoding.UTF8.GetString(response);
-                // Deserializo
-                return JsonConvert.DeserializeObject<SelvoTiaResult>(result);
+                using (WebClient wc = new WebClient())
+                {
+                    wc.Headers["Authorization"] = this.basicAuth;
+                    wc.Headers["Content-Type"] = "application/x-www-form-urlencoded";
+                    byte[] response = wc.UploadData(url + path, bytesData);
+                    string result = Encoding.UTF8.GetString(response);
+                    // Deserializo
+                    return JsonConvert.DeserializeObject<SelvoTiaResult>(result);
+                }
             }
             catch (Exception)
             {
@@ -179,23 +184,25 @@ namespace SelvoTia
         {
             try
             {
-                WebClient wc = new WebClient();
-                wc.Headers["Authorization"] = this.basicAuth;
-
-                var file = new FileInfo(localPath + fileName);
-                switch (file.Extension)
+                using (WebClient wc = new WebClient())
                 {
-                    case "zip":
-                        wc.Headers.Add("Content-Type", "binary/octet-stream");
-                        break;
-                    case "rtf":
-                        wc.Headers.Add("Content-Type", "application/vnd.openxmlformats-officedocument.wordprocessingml.document");
-                        break;
-                }
+                    wc.Headers["Authorization"] = this.basicAuth;
 
-                byte[] responseArray = wc.UploadFile(url + remotePath, "POST", localPath + fileName);
-                string result = System.Text.Encoding.UTF8.GetString(responseArray, 0, responseArray.Length);
-                return JsonConvert.DeserializeObject<SelvoTiaResult>(result);
+                    var file = new FileInfo(localPath + fileName);
+                    switch (file.Extension)
+                    {
+                        case ".zip":
+                            wc.Headers.Add("Content-Type", "binary/octet-stream");
+                            break;
+                        case ".docx":
+                            wc.Headers.Add("Content-Type", "application/vnd.openxmlformats-officedocument.wordprocessingml.document");
+                            break;
+                    }
+
+                    byte[] responseArray = wc.UploadFile(url + remotePath, "POST", localPath + fileName);
+                    string result = System.Text.Encoding.UTF8.GetString(responseArray, 0, responseArray.Length);
+                    return JsonConvert.DeserializeObject<SelvoTiaResult>(result);
+                }
             }
             catch (Exception)
             {

@@ -57,7 +57,9 @@ namespace SelvoTia
             {
                 timerCaller.Stop();
                 // Mono ignores Close while another form is modal; disposing ends the loop all the same.
+                Image image = this.pictureBoxLoading.Image;
                 this.Dispose();
+                image.Dispose();
             }
         }
     }

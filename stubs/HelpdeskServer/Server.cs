@@ -68,6 +68,8 @@ namespace HelpdeskServer
             var ids = parts.Where(IsNumber).ToList();
             string route = string.Join("/", parts.Skip(1).Select(s => IsNumber(s) ? "#" : s));
             bool agent = parts[0] == "agent";
+            // As a web server does, form fields are read only from a form-encoded body.
+            Dictionary<string, string> form = Form((request.ContentType ?? "").StartsWith("application/x-www-form-urlencoded") ? body : new byte[0]);
             if (!agent && parts[0] != "customer")
             {
                 Answer(context, false);
@@ -82,7 +84,7 @@ namespace HelpdeskServer
 
             if (!agent && route == "registration" && request.HttpMethod == "POST")
             {
-                Answer(context, Register(Form(body)));
+                Answer(context, Register(form));
                 return;
             }
             if (agent ? login != agentLogin : customer == null)
@@ -92,7 +94,6 @@ namespace HelpdeskServer
             }
 
             Dictionary<string, string> ticket = ids.Count == 0 ? null : tickets.FirstOrDefault(t => t["id_ticket"] == ids[0] && (agent || t["customer_id"] == customer["id_customer"]));
-            Dictionary<string, string> form = Form(body);
             switch ((agent ? "agent:" : "customer:") + route)
             {
                 case "customer:registration/check":
@@ -117,7 +118,8 @@ namespace HelpdeskServer
                 case "agent:ticket/#/message/#/upload/zip":
                 case "agent:ticket/#/note/#/upload/docx":
                 case "agent:ticket/#/note/#/upload/zip":
-                    bool found = Find(parts[3], ids[0], ids[1]) != null && ticket != null;
+                    // Like the help-desk server, it takes no file over 20 MB.
+                    bool found = Find(parts[3], ids[0], ids[1]) != null && ticket != null && body.Length <= 20 * 1024 * 1024;
                     if (found)
                         files[parts.Last() + "/" + ids[1]] = FilePart(body, request.ContentType);
                     Answer(context, found);

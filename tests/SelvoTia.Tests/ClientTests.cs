@@ -37,6 +37,18 @@ namespace SelvoTia.Tests
                 customer.CustomerTicketNew("Later one");
                 grid.CurrentCell = grid.Rows[0].Cells["buttonshow"];
                 Ui.Click(form, "buttonCheckUpdates");
+
+                // Messages during the reload opens the ticket of the row shown
+                object clicked = grid.Rows[0].Cells["id_ticket"].Value;
+                string shown = null;
+                Ui.OnOpen<SelvoTiaShowMessagesForm>(messages =>
+                {
+                    Ui.WaitLoaded(messages, () => true);
+                    shown = Ui.Field<string>(messages, "ticketId");
+                    messages.Close();
+                });
+                Ui.Call(form, "dataGridViewTickets_CellContentClick", grid, new DataGridViewCellEventArgs(grid.Columns["buttonshow"].Index, 0));
+                Assert.Equal(clicked, shown);
                 Ui.WaitLoaded(form, () => grid.Rows.Count == 3);
                 Ui.Click(form, "buttonCancel");
                 Ui.WaitFor(() => form.IsDisposed);
@@ -56,8 +68,7 @@ namespace SelvoTia.Tests
                 {
                     Ui.Field<TextBox>(request, "textBoxSubject").Text = "Printer jams";
                     Ui.Field<RichTextBox>(request, "textControl").Text = "It jams on page two.";
-                    Ui.PickFile(Ui.Field<OpenFileDialog>(request, "openFileDialog"), attachment);
-                    Ui.Click(request, "buttonAddAttachment");
+                    Ui.Attach(request, attachment);
                     Ui.Click(request, "buttonSubmit");
                 });
                 Ui.Click(form, "buttonNewSupportRequest");
@@ -76,6 +87,36 @@ namespace SelvoTia.Tests
                 Assert.EndsWith("report.txt", zip.Entries.Single().FileName);
             string cache = customer.Archive + @"\ticket\" + ticket["id_ticket"] + @"\message\" + message["id_message"] + @"\" + message["id_message"];
             Assert.True(File.Exists(cache + ".rtf") && File.Exists(cache + ".zip"));
+        }
+
+        [Fact]
+        public void ARequestWhoseFilesFailSaysSoAndEndsItsLoadingWindow()
+        {
+            SelvoTiaRestFuncs customer = Helpdesk.NewCustomer();
+            string message = null;
+            Ui.Run(() =>
+            {
+                Ui.SubmitWithAGoneAttachment(Ui.Show(new SelvoTiaNewMessageForm(customer, null)));
+                var form = Ui.Show(new SelvoTiaNewMessageForm(customer, null));
+                Ui.Field<TextBox>(form, "textBoxSubject").Text = "Big dump";
+                message = Ui.SubmitWithABigAttachment(form);
+            });
+            Assert.StartsWith("Sorry, it's not possibile to create a new message\nPlease verify", message);
+            Helpdesk.AssertCachedWithoutZip(customer, "Big dump", customer.Archive);
+        }
+
+        [Fact]
+        public void AMessagesLoadThatFailsSaysSoAndEndsItsLoadingWindow()
+        {
+            string url = Helpdesk.Answering("{\"Result\":true,\"Collections\":{\"messages\":[{\"id_message\":\"1\"}]}}");
+            string message = null;
+            Ui.Run(() =>
+            {
+                Ui.OnMessage(text => message = text);
+                var form = Ui.Show(new SelvoTiaShowMessagesForm(new SelvoTiaRestFuncs("a", "b", SelvoTiaRestFuncs.UserType.Customer, url, Helpdesk.NewFolder()), "1"));
+                Ui.WaitLoaded(form, () => message != null);
+            });
+            Assert.StartsWith("Please, the following is a debug message: ", message);
         }
 
         [Fact]

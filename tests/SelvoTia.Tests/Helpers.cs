@@ -26,17 +26,22 @@ namespace SelvoTia.Tests
         {
             Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
             Environment.SetEnvironmentVariable("MONO_WINFORMS_XIM_STYLE", "disabled");
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            Url = "http://localhost:" + port + "/svc";
+            Url = FreeUrl();
             new HelpdeskServer.Server(Url + "/", AgentEmail, AgentKey).Start();
             Directory.CreateDirectory(Temp);
             SelvoTiaConfig.CustomerServer = Url;
             SelvoTiaConfig.AgentEmail = AgentEmail;
             SelvoTiaConfig.AgentKeyCode = AgentKey;
             SelvoTiaConfig.AgentServer = Url;
+        }
+
+        static string FreeUrl()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            return "http://localhost:" + port + "/svc";
         }
 
         // Starts the stand-in and points the settings at it, once; a test class calls it first.
@@ -83,6 +88,46 @@ namespace SelvoTia.Tests
         {
             string file = File(name, contents);
             Assert.True(upload(Path.GetDirectoryName(file) + "/", name).Result);
+        }
+
+        // An attachment over the 20 MB that the help-desk server takes.
+        public static string BigFile()
+        {
+            var bytes = new byte[21 * 1024 * 1024];
+            new Random().NextBytes(bytes);
+            string path = Path.Combine(NewFolder(), "dump.bin");
+            System.IO.File.WriteAllBytes(path, bytes);
+            return path;
+        }
+
+        // A server that gives every call the same answer, for an answer that lacks a field.
+        public static string Answering(string json)
+        {
+            string url = FreeUrl();
+            var listener = new HttpListener();
+            listener.Prefixes.Add(url + "/");
+            listener.Start();
+            new Thread(() =>
+            {
+                while (true)
+                {
+                    HttpListenerResponse response = listener.GetContext().Response;
+                    byte[] bytes = System.Text.Encoding.UTF8.GetBytes(json);
+                    response.ContentLength64 = bytes.Length;
+                    response.OutputStream.Write(bytes, 0, bytes.Length);
+                    response.Close();
+                }
+            }) { IsBackground = true }.Start();
+            return url;
+        }
+
+        // The customer's message in the ticket of this subject is in the archive with its text, not its refused zip.
+        public static void AssertCachedWithoutZip(SelvoTiaRestFuncs customer, string subject, string archive)
+        {
+            string ticketId = customer.CustomerTickets().Collections["tickets"].Single(t => t["contents"] == subject)["id_ticket"];
+            string id = customer.CustomerTicketMessages(ticketId).Collections["messages"].Single()["id_message"];
+            string cache = archive + @"\ticket\" + ticketId + @"\message\" + id + @"\" + id;
+            Assert.True(System.IO.File.Exists(cache + ".rtf") && !System.IO.File.Exists(cache + ".zip"));
         }
 
         public static byte[] Download(SelvoTiaRestFuncs user, string path)
@@ -187,13 +232,42 @@ namespace SelvoTia.Tests
             });
         }
 
+        // A null path cancels the dialog.
         public static void PickFolder(FolderBrowserDialog dialog, string path)
         {
             OnOpen(form => form == Field<Form>(dialog, "form"), form =>
             {
                 dialog.SelectedPath = path;
-                Field<System.Windows.Forms.Button>(dialog, "okButton").PerformClick();
+                Field<System.Windows.Forms.Button>(dialog, path == null ? "cancelButton" : "okButton").PerformClick();
             });
+        }
+
+        // Adds a file in an editor's attachment list through its file dialog.
+        public static void Attach(Form form, string path)
+        {
+            PickFile(Field<OpenFileDialog>(form, "openFileDialog"), path);
+            Click(form, "buttonAddAttachment");
+        }
+
+        // Submits an editor whose attachment has gone since it was added: the submit throws and its loading window ends.
+        public static void SubmitWithAGoneAttachment(Form form)
+        {
+            string gone = Helpdesk.File("gone.log", "moved away");
+            Attach(form, gone);
+            File.Delete(gone);
+            Assert.ThrowsAny<Exception>(() => Click(form, "buttonSubmit"));
+            WaitFor(() => !Application.OpenForms.OfType<LoadingDialog>().Any());
+            form.Close();
+        }
+
+        // Submits an editor with an attachment over the server's 20 MB and hands on the message it shows.
+        public static string SubmitWithABigAttachment(Form form)
+        {
+            string message = null;
+            Attach(form, Helpdesk.BigFile());
+            OnMessage(text => message = text);
+            Click(form, "buttonSubmit");
+            return message;
         }
 
         // Waits until a form's background load has ended and its loading window has gone.

@@ -1,8 +1,10 @@
 using System;
 using System.ComponentModel;
 using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using System.Xml.Linq;
 using Xunit;
 
 namespace SelvoTia.Tests
@@ -16,11 +18,11 @@ namespace SelvoTia.Tests
 
         static readonly string[] Fields = { "FirstName", "Surname", "Company", "Email", "EmailCC", "Phone", "Fax", "Mobile", "Address", "City", "Zip" };
 
-        // Types each field and leaves it, as a user does, then picks a country and a language.
+        // Types each field and leaves it, as a user does, then picks a country and a language; with no e-mail, only the last two.
         static void Fill(SelvoTiaRegistrationForm form, string email, bool chooseCountry = true)
         {
             string[] values = { "Mario", "Rossi", "Acme", email, "", "+39 02 1234", "02 1235", "333 1234", "Via Roma 1", "Milano", "20100" };
-            for (int i = 0; i < Fields.Length; i++)
+            for (int i = 0; email != null && i < Fields.Length; i++)
             {
                 Ui.Field<TextBox>(form, "textBox" + Fields[i]).Text = values[i];
                 Ui.Call(form, "textBox" + Fields[i] + "_Validating", null, new CancelEventArgs());
@@ -53,18 +55,21 @@ namespace SelvoTia.Tests
         public void ABadFieldOrNoCountryShowsRegverfilAndTheFormStays()
         {
             SelvoTiaConfig.CustomerKeyCode = "KEY-" + Guid.NewGuid().ToString("N");
-            foreach (bool badEmail in new[] { true, false })
+            // A bad e-mail, no country, and fields never visited
+            foreach (string email in new[] { "mario.example.com", "mario@example.com", null })
             {
                 string message = null;
                 Ui.Run(() =>
                 {
                     SelvoTiaRegistrationForm form = Ui.Show(new SelvoTiaRegistrationForm());
-                    Fill(form, badEmail ? "mario.example.com" : "mario@example.com", chooseCountry: badEmail);
+                    if (email == null)
+                        Ui.Field<TextBox>(form, "textBoxFirstName").Text = "Mario";
+                    Fill(form, email, chooseCountry: email != "mario@example.com");
                     Ui.OnMessage(text => message = text);
                     Ui.Click(form, "buttonRegister");
                     Ui.WaitFor(() => message != null);
                     Assert.True(form.Visible);
-                    Assert.Equal(badEmail ? SelvoTia.isEmail : "", Ui.Field<ErrorProvider>(form, "errorProvider").GetError(Ui.Field<TextBox>(form, "textBoxEmail")));
+                    Assert.Equal(email == "mario@example.com" ? "" : SelvoTia.isEmail, Ui.Field<ErrorProvider>(form, "errorProvider").GetError(Ui.Field<TextBox>(form, "textBoxEmail")));
                     form.Dispose();
                 });
                 Assert.Equal(SelvoTia.Regverfil, message);
@@ -72,22 +77,32 @@ namespace SelvoTia.Tests
         }
 
         [Fact]
-        public void ARefusedRegistrationShowsRegfailed()
+        public void ARefusedOrFailedRegistrationShowsRegfailed()
         {
             SelvoTiaRestFuncs taken = Helpdesk.NewCustomer();
             SelvoTiaConfig.CustomerRegistered = "false";
             SelvoTiaConfig.CustomerKeyCode = taken.Password;
-            string message = null;
-            Ui.Run(() =>
+            string settings = File.ReadAllText("SelvoTiaConfig.xml");
+            // Refused by the server, then failed on settings that lack the cache folder
+            foreach (bool refused in new[] { true, false })
             {
-                SelvoTiaRegistrationForm form = Ui.Show(new SelvoTiaRegistrationForm());
-                Fill(form, "other@example.com");
-                Ui.OnMessage(text => message = text);
-                Ui.Click(form, "buttonRegister");
-                Ui.WaitFor(() => form.IsDisposed);
-            });
-            Assert.Equal(SelvoTia.Regfailed, message);
-            Assert.Equal("false", SelvoTiaConfig.CustomerRegistered);
+                XDocument broken = XDocument.Parse(settings);
+                if (!refused)
+                    broken.Root.Element("customer").Element("cache").Remove();
+                broken.Save("SelvoTiaConfig.xml");
+                string message = null;
+                Ui.Run(() =>
+                {
+                    SelvoTiaRegistrationForm form = Ui.Show(new SelvoTiaRegistrationForm());
+                    Fill(form, "other@example.com");
+                    Ui.OnMessage(text => message = text);
+                    Ui.Click(form, "buttonRegister");
+                    Ui.WaitFor(() => form.IsDisposed);
+                });
+                File.WriteAllText("SelvoTiaConfig.xml", settings);
+                Assert.Equal(SelvoTia.Regfailed, message);
+                Assert.Equal("false", SelvoTiaConfig.CustomerRegistered);
+            }
         }
 
         [Fact]

@@ -298,7 +298,7 @@ namespace SelvoTia
         {
             if (e.ColumnIndex == 14)
             {
-                AgentMessagesNotesBoard SelvoTiaShowMessages = new AgentMessagesNotesBoard(this.restFuncs, this.ticketsList[e.RowIndex].id_ticket);
+                AgentMessagesNotesBoard SelvoTiaShowMessages = new AgentMessagesNotesBoard(this.restFuncs, ((SelvoTiaTicket)dataGridViewTickets.Rows[e.RowIndex].DataBoundItem).id_ticket);
                 SelvoTiaShowMessages.ShowDialog();
                 if (backgroundWorker.IsBusy != true)
                 {

@@ -158,7 +158,7 @@ namespace SelvoTia
         {
             if (e.ColumnIndex == 14)
             {
-                SelvoTiaShowMessagesForm SelvoTiaShowMessages = new SelvoTiaShowMessagesForm(this.restFuncs, this.ticketsList[e.RowIndex].id_ticket);
+                SelvoTiaShowMessagesForm SelvoTiaShowMessages = new SelvoTiaShowMessagesForm(this.restFuncs, ((SelvoTiaTicket)dataGridViewTickets.Rows[e.RowIndex].DataBoundItem).id_ticket);
                 SelvoTiaShowMessages.ShowDialog();
                 refreshTicketsList();
             }
@@ -204,6 +204,8 @@ namespace SelvoTia
         {
             CreateDataGridTickets();
             t.Abort();
+            if (e.Error != null)
+                MessageBox.Show("Please, the following is a debug message: " + e.Error.Message);
         }
 
         private void buttonCheckUpdates_Click(object sender, EventArgs e)

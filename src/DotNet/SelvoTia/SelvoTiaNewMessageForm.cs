@@ -143,7 +143,7 @@ namespace SelvoTia
             openFileDialog.ShowDialog();
             string fullFileName = openFileDialog.FileName;
 
-            if (fullFileName != "")
+            if (fullFileName != "" && !filesToAttach.Contains(fullFileName))
             {
                 if (filesToAttach.Contains("---"))
                     filesToAttach.Remove("---");
@@ -170,58 +170,67 @@ namespace SelvoTia
         {
             t = new Thread(ts);
             t.Start();
-            if (ticketId == null)
+            try
             {
-                SelvoTiaResult result = restFuncs.CustomerTicketNew(textBoxSubject.Text);
-                if (!result.Result)
+                if (ticketId == null)
                 {
-                    MessageBox.Show("Sorry, it's not possible to create a new ticket.\nPlease, try again later or call by phone Northwind Support.");
-                    this.Close();
-                    t.Abort();
-                    return;
+                    SelvoTiaResult result = restFuncs.CustomerTicketNew(textBoxSubject.Text);
+                    if (!result.Result)
+                    {
+                        MessageBox.Show("Sorry, it's not possible to create a new ticket.\nPlease, try again later or call by phone Northwind Support.");
+                        this.Close();
+                        t.Abort();
+                        return;
+                    }
+                    ticketId = result.Data["id"];
                 }
-                ticketId = result.Data["id"];
-            }
 
-            string tmpPath = Application.StartupPath + @"\TMP\";
-            string areAttachmentsString = "0";
-            using (ZipFile zip = new ZipFile())
-            {
-                Directory.CreateDirectory(tmpPath);
-                if (areAttachments)
+                string tmpPath = Application.StartupPath + @"\TMP\";
+                string areAttachmentsString = "0";
+                using (ZipFile zip = new ZipFile())
                 {
-                    areAttachmentsString = "1";
-                    for (int i = 0; i < filesToAttach.Count; i++)
-                        zip.AddFile(filesToAttach[i]);
-                    File.Delete(tmpPath + "Attachments.zip");
-                    zip.Save(tmpPath + "Attachments.zip");
+                    Directory.CreateDirectory(tmpPath);
+                    if (areAttachments)
+                    {
+                        areAttachmentsString = "1";
+                        for (int i = 0; i < filesToAttach.Count; i++)
+                            zip.AddFile(filesToAttach[i]);
+                        File.Delete(tmpPath + "Attachments.zip");
+                        zip.Save(tmpPath + "Attachments.zip");
+                    }
                 }
-            }
-            textControl.Save(tmpPath + "Message.rtf", TXTextControl.StreamType.RichTextFormat, new TXTextControl.SaveSettings());
+                textControl.Save(tmpPath + "Message.rtf", TXTextControl.StreamType.RichTextFormat, new TXTextControl.SaveSettings());
 
-            SelvoTiaResult result_Message = restFuncs.CustomerTicketNewMessage(ticketId, textBoxSubject.Text, areAttachmentsString);
-            if (!result_Message.Result)
-            {
-                MessageBox.Show("Sorry, it's not possibile to create a new message.\nPlease, try it again later or call by phone Northwind Support Team.");
-            }
-            else if (!restFuncs.CustomerTicketMessageUploadDocx(ticketId, result_Message.Data["id"], tmpPath, "Message.rtf").Result)
-            {
-                MessageBox.Show("Sorry, it's not possibile to create a new message\nPlease verify that the dimension of the message and attachments are not bigger than 20MB.\nPlease, try it again later or call by phone Northwind Support Team.");
-            }
-            else
-            {
-                string archivingPath = restFuncs.Archive + @"\ticket\" + ticketId + @"\message\" + result_Message.Data["id"] + @"\";
-                Directory.CreateDirectory(archivingPath);
-                File.Copy(tmpPath + "Message.rtf", archivingPath + result_Message.Data["id"] + ".rtf");
-                if (areAttachments)
+                SelvoTiaResult result_Message = restFuncs.CustomerTicketNewMessage(ticketId, textBoxSubject.Text, areAttachmentsString);
+                if (!result_Message.Result)
                 {
-                    restFuncs.CustomerTicketMessageUploadZip(ticketId, result_Message.Data["id"], tmpPath, "Attachments.zip");
-                    File.Copy(tmpPath + "Attachments.zip", archivingPath + result_Message.Data["id"] + ".zip");
+                    MessageBox.Show("Sorry, it's not possibile to create a new message.\nPlease, try it again later or call by phone Northwind Support Team.");
                 }
-            }
+                else if (!restFuncs.CustomerTicketMessageUploadDocx(ticketId, result_Message.Data["id"], tmpPath, "Message.rtf").Result)
+                {
+                    MessageBox.Show("Sorry, it's not possibile to create a new message\nPlease verify that the dimension of the message and attachments are not bigger than 20MB.\nPlease, try it again later or call by phone Northwind Support Team.");
+                }
+                else
+                {
+                    string archivingPath = restFuncs.Archive + @"\ticket\" + ticketId + @"\message\" + result_Message.Data["id"] + @"\";
+                    Directory.CreateDirectory(archivingPath);
+                    File.Copy(tmpPath + "Message.rtf", archivingPath + result_Message.Data["id"] + ".rtf");
+                    if (areAttachments)
+                    {
+                        if (restFuncs.CustomerTicketMessageUploadZip(ticketId, result_Message.Data["id"], tmpPath, "Attachments.zip").Result)
+                            File.Copy(tmpPath + "Attachments.zip", archivingPath + result_Message.Data["id"] + ".zip");
+                        else
+                            MessageBox.Show("Sorry, it's not possibile to create a new message\nPlease verify that the dimension of the message and attachments are not bigger than 20MB.\nPlease, try it again later or call by phone Northwind Support Team.");
+                    }
+                }
 
-            t.Abort();
-            this.Close();
+                t.Abort();
+                this.Close();
+            }
+            finally
+            {
+                t.Abort();
+            }
         }
     }
 }

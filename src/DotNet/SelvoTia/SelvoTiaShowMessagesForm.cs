@@ -134,6 +134,12 @@ namespace SelvoTia
 
         private void backgroundWorker_RunWorkerCompleted(object sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
         {
+            if (e.Error != null)
+            {
+                t.Abort();
+                MessageBox.Show("Please, the following is a debug message: " + e.Error.Message);
+                return;
+            }
             dataGridViewMessages.CurrentCell = null;
             if (dataGridViewMessages.Columns.Contains("buttonAttachment"))
             {
@@ -168,16 +174,18 @@ namespace SelvoTia
 
         private void Download(string remotePath, string fileName)
         {
-            WebClient webClient = new WebClient();
-            webClient.Headers["Authorization"] = restFuncs.BasicAuth;
-            try
+            using (WebClient webClient = new WebClient())
             {
-                webClient.DownloadFile(restFuncs.Url + "/customer/download/" + remotePath, fileName);
-            }
-            catch
-            {
-                File.Delete(fileName);
-                throw;
+                webClient.Headers["Authorization"] = restFuncs.BasicAuth;
+                try
+                {
+                    webClient.DownloadFile(restFuncs.Url + "/customer/download/" + remotePath, fileName);
+                }
+                catch
+                {
+                    File.Delete(fileName);
+                    throw;
+                }
             }
         }
 

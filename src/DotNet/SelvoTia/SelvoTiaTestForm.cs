@@ -70,6 +70,8 @@ namespace SelvoTia
         private void backgroundWorker_RunWorkerCompleted(object sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
         {
             t.Abort();
+            if (e.Error != null)
+                Trace.WriteLine("Registration check: FAILED, " + e.Error.Message);
         }
 
         private void SelvoTiaTestForm_FormClosed(object sender, FormClosedEventArgs e)

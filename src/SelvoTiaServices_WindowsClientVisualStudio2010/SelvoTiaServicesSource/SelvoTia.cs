@@ -288,19 +288,24 @@ namespace SelvoTia
             Console.WriteLine(s);
         }
         
-        private SelvoTiaResultTest GetRequest(string request)
+        private SelvoTiaResultTest GetRequest(string request, NetworkCredential credentials)
         {
             WebRequest requestPost = WebRequest.Create(request);
             
             requestPost.Method = "GET";
 
-            WebResponse response = requestPost.GetResponse();
-            
-            Stream dataStream = response.GetResponseStream();
-            
-            StreamReader reader = new StreamReader(dataStream);
-            
-            string jsonResponse = reader.ReadToEnd();
+            requestPost.Credentials = credentials;
+
+            string jsonResponse;
+
+            using (WebResponse response = requestPost.GetResponse())
+            {
+                Stream dataStream = response.GetResponseStream();
+                
+                StreamReader reader = new StreamReader(dataStream);
+                
+                jsonResponse = reader.ReadToEnd();
+            }
             
             SelvoTiaResultTest result = JsonConvert.DeserializeObject<SelvoTiaResultTest>(jsonResponse);
             
@@ -362,11 +367,10 @@ namespace SelvoTia
         
         public SelvoTiaResultTest IsCustomerRegistred(string haspCode, string email, string password, string lang)
         {
-            string request = String.Format("http://helpdesk.example:8887/svc/customer/registration/verify/{0}/{1}/{2}/{3}", Uri.EscapeDataString(haspCode),
+            string request = String.Format("http://helpdesk.example:8887/svc/customer/registration/verify/{0}/{1}/{2}", Uri.EscapeDataString(haspCode),
                                            Uri.EscapeDataString(email),
-                                           Uri.EscapeDataString(password),
                                            Uri.EscapeDataString(lang));
-            return GetRequest(request);
+            return GetRequest(request, new NetworkCredential(email, password));
         }
         
         public SelvoTiaResultTest RegisterCustomer(string firstName, string lastName, string haspCode, string company, string password,
@@ -379,6 +383,8 @@ namespace SelvoTia
       
             parameters.Add("first_name", firstName);
             parameters.Add("last_name", lastName);
+            parameters.Add("hasp_code", haspCode);
+            parameters.Add("company", company);
             parameters.Add("password", password);
             parameters.Add("product_key_id", productKeyId);
             parameters.Add("email", email);
@@ -582,7 +588,7 @@ namespace SelvoTia
             openFileDialog.FileName = "";
             openFileDialog.ShowDialog();
             string file = openFileDialog.FileName;
-            if (file != "")
+            if (file != "" && !filesToAttach.Contains(file))
             {
                 if (filesToAttach.Contains("---"))
                 {
@@ -610,99 +616,110 @@ namespace SelvoTia
             ThreadStart myThreadDelegate = new ThreadStart(LoadingDialogSugar);
             Thread newThread = new Thread(myThreadDelegate);
             newThread.Start();
-            string attachments = "0";
-            using (ZipFile zipToSend = new ZipFile())
+            try
             {
-                if (areAttachments)
+                string attachments = "0";
+                using (ZipFile zipToSend = new ZipFile())
                 {
-                    attachments = "1";
-                    for (int f = 0; f < filesToAttach.Count; f++)
+                    if (areAttachments)
                     {
-                        zipToSend.AddFile(filesToAttach[f]);
-                    }
-
-                    if (!Directory.Exists(Application.StartupPath + "\\TMP\\"))
-                    {
-                        Directory.CreateDirectory(Application.StartupPath + "\\TMP\\");
-                    }
-                    else
-                    {
-                        if (File.Exists(Application.StartupPath + "\\TMP\\Attachments.zip"))
+                        attachments = "1";
+                        for (int f = 0; f < filesToAttach.Count; f++)
                         {
-                            File.Delete(Application.StartupPath + "\\TMP\\Attachments.zip");
+                            zipToSend.AddFile(filesToAttach[f]);
                         }
-                    }
-                    zipToSend.Save(Application.StartupPath + "\\TMP\\Attachments.zip");
-                }
 
-                SaveSettings settings = new SaveSettings();
-                Directory.CreateDirectory(Application.StartupPath + "\\TMP\\");
-                textControl.Save(Application.StartupPath + "\\TMP\\Message.rtf", StreamType.RichTextFormat, settings);
-
-                if (isMessage)
-                {
-                    //#### NEW MESSAGE ####
-
-                    SelvoTiaResult resultNewMessage = restFuncs.AgentTicketNewMessage(ticketId, textBoxSubject.Text, attachments);
-                    if (resultNewMessage.Result)
-                    {
-                        SelvoTiaResult resultNewMessageUpload = restFuncs.AgentTicketMessageUploadDocx(ticketId, resultNewMessage.Data["id"], Application.StartupPath + "\\TMP\\", "Message.rtf");
-                        if (resultNewMessageUpload.Result)
+                        if (!Directory.Exists(Application.StartupPath + "\\TMP\\"))
                         {
-                            string localCachePath = restFuncs.Archive + "\\ticket\\" + ticketId + "\\message\\" + resultNewMessage.Data["id"];
-                            Directory.CreateDirectory(localCachePath);
-                            File.Copy(Application.StartupPath + "\\TMP\\Message.rtf", localCachePath + "\\" + resultNewMessage.Data["id"] + ".rtf");
-                            if (areAttachments)
+                            Directory.CreateDirectory(Application.StartupPath + "\\TMP\\");
+                        }
+                        else
+                        {
+                            if (File.Exists(Application.StartupPath + "\\TMP\\Attachments.zip"))
                             {
-                                restFuncs.AgentTicketMessageUploadZip(ticketId, resultNewMessage.Data["id"], Application.StartupPath + "\\TMP\\", "Attachments.zip");
-                                File.Copy(Application.StartupPath + "\\TMP\\Attachments.zip", localCachePath + "\\" + resultNewMessage.Data["id"] + ".zip");
+                                File.Delete(Application.StartupPath + "\\TMP\\Attachments.zip");
+                            }
+                        }
+                        zipToSend.Save(Application.StartupPath + "\\TMP\\Attachments.zip");
+                    }
+
+                    SaveSettings settings = new SaveSettings();
+                    Directory.CreateDirectory(Application.StartupPath + "\\TMP\\");
+                    textControl.Save(Application.StartupPath + "\\TMP\\Message.rtf", StreamType.RichTextFormat, settings);
+
+                    if (isMessage)
+                    {
+                        //#### NEW MESSAGE ####
+
+                        SelvoTiaResult resultNewMessage = restFuncs.AgentTicketNewMessage(ticketId, textBoxSubject.Text, attachments);
+                        if (resultNewMessage.Result)
+                        {
+                            SelvoTiaResult resultNewMessageUpload = restFuncs.AgentTicketMessageUploadDocx(ticketId, resultNewMessage.Data["id"], Application.StartupPath + "\\TMP\\", "Message.rtf");
+                            if (resultNewMessageUpload.Result)
+                            {
+                                string localCachePath = restFuncs.Archive + "\\ticket\\" + ticketId + "\\message\\" + resultNewMessage.Data["id"];
+                                Directory.CreateDirectory(localCachePath);
+                                File.Copy(Application.StartupPath + "\\TMP\\Message.rtf", localCachePath + "\\" + resultNewMessage.Data["id"] + ".rtf");
+                                if (areAttachments)
+                                {
+                                    if (restFuncs.AgentTicketMessageUploadZip(ticketId, resultNewMessage.Data["id"], Application.StartupPath + "\\TMP\\", "Attachments.zip").Result)
+                                        File.Copy(Application.StartupPath + "\\TMP\\Attachments.zip", localCachePath + "\\" + resultNewMessage.Data["id"] + ".zip");
+                                    else
+                                        MessageBox.Show("Sorry, it's not possibile to create a new message\nPlease verify that the dimension of the message and attachments are not bigger than 20MB.\nPlease, try it again later or call by phone ARC+ Support Team.");
+                                }
+                            }
+                            else
+                            {
+                                MessageBox.Show("Sorry, it's not possibile to create a new message\nPlease verify that the dimension of the message and attachments are not bigger than 20MB.\nPlease, try it again later or call by phone ARC+ Support Team.");
+                                this.Hide();
                             }
                         }
                         else
                         {
-                            MessageBox.Show("Sorry, it's not possibile to create a new message\nPlease verify that the dimension of the message and attachments are not bigger than 20MB.\nPlease, try it again later or call by phone ARC+ Support Team.");
+                            MessageBox.Show("Sorry, it's not possibile to create a new message.\nPlease, try it again later or call by phone ARC+ Support Team.");
                             this.Hide();
                         }
                     }
                     else
                     {
-                        MessageBox.Show("Sorry, it's not possibile to create a new message.\nPlease, try it again later or call by phone ARC+ Support Team.");
-                        this.Hide();
-                    }
-                }
-                else
-                {
-                    //#### NEW NOTE ####
+                        //#### NEW NOTE ####
 
-                    SelvoTiaResult resultNewNote = restFuncs.AgentTicketNewNote(ticketId, textBoxSubject.Text, attachments);
-                    if (resultNewNote.Result)
-                    {
-                        SelvoTiaResult resultNewNoteUpload = restFuncs.AgentTicketNoteUploadDocx(ticketId, resultNewNote.Data["id"], Application.StartupPath + "\\TMP\\", "Message.rtf");
-                        if (resultNewNoteUpload.Result)
+                        SelvoTiaResult resultNewNote = restFuncs.AgentTicketNewNote(ticketId, textBoxSubject.Text, attachments);
+                        if (resultNewNote.Result)
                         {
-                            string localCachePath = restFuncs.Archive + "\\ticket\\" + ticketId + "\\note\\" + resultNewNote.Data["id"];
-                            Directory.CreateDirectory(localCachePath);
-                            File.Copy(Application.StartupPath + "\\TMP\\Message.rtf", localCachePath + "\\" + resultNewNote.Data["id"] + ".rtf");
-                            if (areAttachments)
+                            SelvoTiaResult resultNewNoteUpload = restFuncs.AgentTicketNoteUploadDocx(ticketId, resultNewNote.Data["id"], Application.StartupPath + "\\TMP\\", "Message.rtf");
+                            if (resultNewNoteUpload.Result)
                             {
-                                restFuncs.AgentTicketNoteUploadZip(ticketId, resultNewNote.Data["id"], Application.StartupPath + "\\TMP\\", "Attachments.zip");
-                                File.Copy(Application.StartupPath + "\\TMP\\Attachments.zip", localCachePath + "\\" + resultNewNote.Data["id"] + ".zip");
+                                string localCachePath = restFuncs.Archive + "\\ticket\\" + ticketId + "\\note\\" + resultNewNote.Data["id"];
+                                Directory.CreateDirectory(localCachePath);
+                                File.Copy(Application.StartupPath + "\\TMP\\Message.rtf", localCachePath + "\\" + resultNewNote.Data["id"] + ".rtf");
+                                if (areAttachments)
+                                {
+                                    if (restFuncs.AgentTicketNoteUploadZip(ticketId, resultNewNote.Data["id"], Application.StartupPath + "\\TMP\\", "Attachments.zip").Result)
+                                        File.Copy(Application.StartupPath + "\\TMP\\Attachments.zip", localCachePath + "\\" + resultNewNote.Data["id"] + ".zip");
+                                    else
+                                        MessageBox.Show("Sorry, it's not possibile to create a new message\nPlease verify that the dimension of the message and attachments are not bigger than 20MB.\nPlease, try it again later or call by phone ARC+ Support Team.");
+                                }
+                            }
+                            else
+                            {
+                                MessageBox.Show("Sorry, it's not possibile to create a new message\nPlease verify that the dimension of the message and attachments are not bigger than 20MB.\nPlease, try it again later or call by phone ARC+ Support Team.");
+                                this.Hide();
                             }
                         }
                         else
                         {
-                            MessageBox.Show("Sorry, it's not possibile to create a new message\nPlease verify that the dimension of the message and attachments are not bigger than 20MB.\nPlease, try it again later or call by phone ARC+ Support Team.");
+                            MessageBox.Show("Sorry, it's not possibile to create a new message.\nPlease, try it again later or call by phone ARC+ Support Team.");
                             this.Hide();
                         }
                     }
-                    else
-                    {
-                        MessageBox.Show("Sorry, it's not possibile to create a new message.\nPlease, try it again later or call by phone ARC+ Support Team.");
-                        this.Hide();
-                    }
+                    newThread.Abort();
+                    this.Close();
                 }
+            }
+            finally
+            {
                 newThread.Abort();
-                this.Close();
             }
         }
 

@@ -323,6 +323,7 @@ namespace SelvoTia
         private void buttonRegister_Click(object sender, EventArgs e)
         {
             //If all fields are validated OK proceed with registration
+            this.ValidateChildren();
             bool allOK = true;
             foreach (bool results in this.validationResults.Values)
             {
@@ -442,7 +443,7 @@ namespace SelvoTia
         {
             textBoxMobile.Text = textBoxMobile.Text.Trim().Replace(" ", string.Empty);
             validationResults[textBoxMobile] = SelvoTiaValidator.isPhone(textBoxMobile.Text, errorProvider, textBoxMobile);
-            validationResults[textBoxMobile] = true;
+            validationResults[textBoxMobile] |= textBoxMobile.Text == string.Empty;
         }
 
         private void textBoxAddress_Validating(object sender, CancelEventArgs e)
@@ -503,6 +504,11 @@ namespace SelvoTia
 
         private void backgroundWorkerRegistration_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            if (e.Error != null)
+            {
+                MessageBox.Show(SelvoTia.Regfailed);
+            }
+
             //Close Registration
             this.Close();
             Application.Exit();
