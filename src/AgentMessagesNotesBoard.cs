@@ -354,7 +354,7 @@ namespace SelvoTia
       this.dataGridViewMessages.RowEnter += new System.Windows.Forms.DataGridViewCellEventHandler(this.dataGridViewMessages_RowEnter);
       this.dataGridViewMessages.Focus();
 
-      t.Abort();
+      t.Interrupt();
       if (e.Error != null)
         MessageBox.Show("Please, the following is a debug message: " + e.Error.Message);
     }

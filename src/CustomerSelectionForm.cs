@@ -105,7 +105,7 @@ namespace SelvoTia
                 column.Visible = new[] { "first_name", "last_name", "key_code", "company", "email", "city", "country" }.Contains(column.Name);
             }
             dataGridViewCustomers.AutoResizeColumns();
-            t.Abort();
+            t.Interrupt();
         }
 
         private void buttonSelect_Click(object sender, EventArgs e)

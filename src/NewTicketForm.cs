@@ -89,7 +89,7 @@ namespace SelvoTia
                 string areAttachmentsString = "0";
                 if (selectedCustomerId == "0")
                 {
-                    t.Abort();
+                    t.Interrupt();
                     MessageBox.Show("Please, select a customer.");
                     buttonSelectCustomer.Focus();
                     return;
@@ -99,7 +99,7 @@ namespace SelvoTia
                 {
                     MessageBox.Show("Sorry, it's not possible to create a new ticket.\nPlease, try again later or call by phone Northwind Support.");
                     this.Close();
-                    t.Abort();
+                    t.Interrupt();
                     return;
                 }
                 ticketId = result.Data["id"];
@@ -157,13 +157,14 @@ namespace SelvoTia
                         this.Hide();
                     }
 
-                    t.Abort();
+                    t.Interrupt();
                     this.Close();
                 }
             }
-            finally
+            catch
             {
-                t.Abort();
+                t.Interrupt();
+                throw;
             }
         }
 

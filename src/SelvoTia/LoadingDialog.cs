@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 using System.Threading;
 using System.Windows.Forms;
@@ -27,22 +28,36 @@ namespace SelvoTia
             this.TopMost = true;
         }
 
-        // Callers show this window on a thread of their own and end that thread with Thread.Abort.
-        // Under Mono an abort that lands in a window's message loop leaves the program's other windows
-        // broken, so the window runs on a thread that nobody aborts and goes away once the caller's
-        // thread has ended; the caller's thread only waits here, and the image is read on the window's.
+        // Callers show this window on a thread of their own and end that thread with Thread.Interrupt,
+        // which ends the wait here. Under Mono a thread that is stopped in a window's message loop leaves
+        // the program's other windows broken, so the window runs on a thread of its own and goes away once
+        // the caller's thread has ended; the caller's thread only waits here, and the image is read on the window's.
         public new DialogResult ShowDialog()
         {
             caller = Thread.CurrentThread;
             Thread window = new Thread(() =>
             {
                 this.pictureBoxLoading.Image = Properties.Resources.loading;
-                Application.Run(this);
+                try
+                {
+                    Application.Run(this);
+                }
+                catch (NullReferenceException)
+                {
+                    // Mono's X11 driver can fail here on an event for a window that has just gone; end this one too.
+                    this.Dispose();
+                }
             });
             window.IsBackground = true;
             window.SetApartmentState(ApartmentState.STA);
             window.Start();
-            window.Join();
+            try
+            {
+                window.Join();
+            }
+            catch (ThreadInterruptedException)
+            {
+            }
             return this.DialogResult;
         }
 

@@ -166,7 +166,7 @@ namespace SelvoTia.Tests
             {
                 try { body(); }
                 catch (Exception e) { error = e; }
-                foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => !f.InvokeRequired).ToArray())
+                foreach (Form form in OpenForms().Where(f => !f.InvokeRequired))
                     form.Dispose();
                 Application.DoEvents(); // takes the quit message of a window that ended the program
                 done.Set();
@@ -174,6 +174,16 @@ namespace SelvoTia.Tests
             Assert.True(done.Wait(TimeSpan.FromMinutes(2)), "the window thread did not end");
             if (error != null)
                 ExceptionDispatchInfo.Capture(error).Throw();
+        }
+
+        // Application.OpenForms, read again when a loading window on a thread of its own changes it meanwhile.
+        public static Form[] OpenForms()
+        {
+            while (true)
+            {
+                try { return Application.OpenForms.Cast<Form>().ToArray(); }
+                catch (InvalidOperationException) { }
+            }
         }
 
         public static void WaitFor(Func<bool> condition)
@@ -213,7 +223,7 @@ namespace SelvoTia.Tests
             var timer = new System.Windows.Forms.Timer { Interval = 50 };
             timer.Tick += (sender, e) =>
             {
-                Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && match(f));
+                Form form = OpenForms().FirstOrDefault(f => f.Visible && match(f));
                 if (form == null)
                     return;
                 timer.Stop();
@@ -256,7 +266,7 @@ namespace SelvoTia.Tests
             Attach(form, gone);
             File.Delete(gone);
             Assert.ThrowsAny<Exception>(() => Click(form, "buttonSubmit"));
-            WaitFor(() => !Application.OpenForms.OfType<LoadingDialog>().Any());
+            WaitFor(() => !OpenForms().OfType<LoadingDialog>().Any());
             form.Close();
         }
 
@@ -274,7 +284,7 @@ namespace SelvoTia.Tests
         public static void WaitLoaded(Form form, Func<bool> loaded)
         {
             WaitFor(() => !Field<System.ComponentModel.BackgroundWorker>(form, "backgroundWorker").IsBusy && loaded()
-                && !Application.OpenForms.OfType<LoadingDialog>().Any());
+                && !OpenForms().OfType<LoadingDialog>().Any());
         }
 
         public static T Field<T>(object owner, string name)

@@ -285,7 +285,7 @@ namespace SelvoTia
             dataGridViewTickets.Columns.Add(comboBoxColumn);
 
             this.dataGridViewTickets.AutoSize = true;
-            t.Abort();
+            t.Interrupt();
         }
 
         private void buttonCancel_Click(object sender, EventArgs e)

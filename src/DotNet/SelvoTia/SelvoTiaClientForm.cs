@@ -203,7 +203,7 @@ namespace SelvoTia
         private void backgroundWorker_RunWorkerCompleted(object sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
         {
             CreateDataGridTickets();
-            t.Abort();
+            t.Interrupt();
             if (e.Error != null)
                 MessageBox.Show("Please, the following is a debug message: " + e.Error.Message);
         }

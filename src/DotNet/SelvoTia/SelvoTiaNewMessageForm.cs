@@ -179,7 +179,7 @@ namespace SelvoTia
                     {
                         MessageBox.Show("Sorry, it's not possible to create a new ticket.\nPlease, try again later or call by phone Northwind Support.");
                         this.Close();
-                        t.Abort();
+                        t.Interrupt();
                         return;
                     }
                     ticketId = result.Data["id"];
@@ -224,12 +224,13 @@ namespace SelvoTia
                     }
                 }
 
-                t.Abort();
+                t.Interrupt();
                 this.Close();
             }
-            finally
+            catch
             {
-                t.Abort();
+                t.Interrupt();
+                throw;
             }
         }
     }

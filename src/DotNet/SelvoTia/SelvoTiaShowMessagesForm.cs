@@ -136,7 +136,7 @@ namespace SelvoTia
         {
             if (e.Error != null)
             {
-                t.Abort();
+                t.Interrupt();
                 MessageBox.Show("Please, the following is a debug message: " + e.Error.Message);
                 return;
             }
@@ -164,7 +164,7 @@ namespace SelvoTia
             buttonAttachmentColumn.HeaderText = "Attachment";
             dataGridViewMessages.Columns.Add(buttonAttachmentColumn);
 
-            t.Abort();
+            t.Interrupt();
         }
 
         private string CachePath(SelvoTiaMessage message)

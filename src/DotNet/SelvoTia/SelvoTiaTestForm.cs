@@ -69,7 +69,7 @@ namespace SelvoTia
 
         private void backgroundWorker_RunWorkerCompleted(object sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
         {
-            t.Abort();
+            t.Interrupt();
             if (e.Error != null)
                 Trace.WriteLine("Registration check: FAILED, " + e.Error.Message);
         }

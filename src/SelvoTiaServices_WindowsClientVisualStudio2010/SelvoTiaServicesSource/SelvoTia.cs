@@ -713,13 +713,14 @@ namespace SelvoTia
                             this.Hide();
                         }
                     }
-                    newThread.Abort();
+                    newThread.Interrupt();
                     this.Close();
                 }
             }
-            finally
+            catch
             {
-                newThread.Abort();
+                newThread.Interrupt();
+                throw;
             }
         }
 
