@@ -221,20 +221,6 @@ namespace SelvoTia.Tests
         }
 
         [Fact]
-        public void ABoardLoadThatFailsSaysSo()
-        {
-            string url = Helpdesk.Answering("{\"Result\":true,\"Collections\":{\"messages\":[{\"id_message\":\"1\"}],\"notes\":[]}}");
-            string message = null;
-            Ui.Run(() =>
-            {
-                Ui.OnMessage(text => message = text);
-                var form = Ui.Show(new AgentMessagesNotesBoard(new SelvoTiaRestFuncs("a", "b", SelvoTiaRestFuncs.UserType.Agent, url, Helpdesk.NewFolder()), "1"));
-                Ui.WaitLoaded(form, () => message != null);
-            });
-            Assert.StartsWith("Please, the following is a debug message: ", message);
-        }
-
-        [Fact]
         public void ANewTicketWhoseFilesFailSaysSoAndEndsItsLoadingWindow()
         {
             SelvoTiaRestFuncs customer = Helpdesk.NewCustomer("Ivo");

@@ -108,15 +108,20 @@ namespace SelvoTia.Tests
         [Fact]
         public void AMessagesLoadThatFailsSaysSoAndEndsItsLoadingWindow()
         {
-            string url = Helpdesk.Answering("{\"Result\":true,\"Collections\":{\"messages\":[{\"id_message\":\"1\"}]}}");
-            string message = null;
-            Ui.Run(() =>
+            string url = Helpdesk.Answering("{\"Result\":true,\"Collections\":{\"messages\":[{\"id_message\":\"1\"}],\"notes\":[]}}");
+            // The customer's messages window and the agent's board
+            foreach (bool agent in new[] { false, true })
             {
-                Ui.OnMessage(text => message = text);
-                var form = Ui.Show(new SelvoTiaShowMessagesForm(new SelvoTiaRestFuncs("a", "b", SelvoTiaRestFuncs.UserType.Customer, url, Helpdesk.NewFolder()), "1"));
-                Ui.WaitLoaded(form, () => message != null);
-            });
-            Assert.StartsWith("Please, the following is a debug message: ", message);
+                string message = null;
+                Ui.Run(() =>
+                {
+                    Ui.OnMessage(text => message = text);
+                    var user = new SelvoTiaRestFuncs("a", "b", agent ? SelvoTiaRestFuncs.UserType.Agent : SelvoTiaRestFuncs.UserType.Customer, url, Helpdesk.NewFolder());
+                    Form form = Ui.Show(agent ? (Form)new AgentMessagesNotesBoard(user, "1") : new SelvoTiaShowMessagesForm(user, "1"));
+                    Ui.WaitLoaded(form, () => message != null);
+                });
+                Assert.StartsWith("Please, the following is a debug message: ", message);
+            }
         }
 
         [Fact]

@@ -107,12 +107,12 @@ namespace SelvoTia.Tests
             var listener = new HttpListener();
             listener.Prefixes.Add(url + "/");
             listener.Start();
+            byte[] bytes = System.Text.Encoding.UTF8.GetBytes(json);
             new Thread(() =>
             {
                 while (true)
                 {
                     HttpListenerResponse response = listener.GetContext().Response;
-                    byte[] bytes = System.Text.Encoding.UTF8.GetBytes(json);
                     response.ContentLength64 = bytes.Length;
                     response.OutputStream.Write(bytes, 0, bytes.Length);
                     response.Close();
