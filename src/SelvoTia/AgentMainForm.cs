@@ -298,8 +298,8 @@ namespace SelvoTia
         {
             if (e.ColumnIndex == 14)
             {
-                AgentMessagesNotesBoard SelvoTiaShowMessages = new AgentMessagesNotesBoard(this.restFuncs, ((SelvoTiaTicket)dataGridViewTickets.Rows[e.RowIndex].DataBoundItem).id_ticket);
-                SelvoTiaShowMessages.ShowDialog();
+                AgentMessagesNotesBoard messagesNotesBoard = new AgentMessagesNotesBoard(this.restFuncs, ((SelvoTiaTicket)dataGridViewTickets.Rows[e.RowIndex].DataBoundItem).id_ticket);
+                messagesNotesBoard.ShowDialog();
                 if (backgroundWorker.IsBusy != true)
                 {
                     backgroundWorker.RunWorkerAsync();
@@ -309,8 +309,8 @@ namespace SelvoTia
 
         private void buttonNewTicket_Click(object sender, EventArgs e)
         {
-            NewTicketForm SelvoTiaNewMessage = new NewTicketForm(this.restFuncs);
-            SelvoTiaNewMessage.ShowDialog();
+            NewTicketForm newTicketForm = new NewTicketForm(this.restFuncs);
+            newTicketForm.ShowDialog();
             if (backgroundWorker.IsBusy != true)
             {
                 backgroundWorker.RunWorkerAsync();

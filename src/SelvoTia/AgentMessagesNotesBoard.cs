@@ -302,8 +302,8 @@ namespace SelvoTia
     //========================================================================
     void backgroundWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
     {
-      List<SelvoTiaMessage> messagesList2 = this.messagesList.OrderBy(s => s.created_on).ToList();
-      this.messagesList = new BindingList<SelvoTiaMessage>(messagesList2);
+      List<SelvoTiaMessage> sortedMessages = this.messagesList.OrderBy(s => s.created_on).ToList();
+      this.messagesList = new BindingList<SelvoTiaMessage>(sortedMessages);
 
 
       this.dataGridViewMessages.DataSource = this.messagesList;
@@ -337,11 +337,11 @@ namespace SelvoTia
 
       this.dataGridViewMessages.Columns["type"].HeaderText = "Type";
       
-      DataGridViewCellStyle SnowColor = new DataGridViewCellStyle();
-      for (int row1 = 0; row1 < this.dataGridViewMessages.Rows.Count; ++row1)
+      DataGridViewCellStyle snowStyle = new DataGridViewCellStyle();
+      for (int row = 0; row < this.dataGridViewMessages.Rows.Count; ++row)
         {
-        SnowColor.BackColor = Color.Snow;
-        this.dataGridViewMessages.Rows[row1].Cells[0].Style = SnowColor;
+        snowStyle.BackColor = Color.Snow;
+        this.dataGridViewMessages.Rows[row].Cells[0].Style = snowStyle;
         }
 
       this.dataGridViewMessages.Columns["type"].Width = 100;
@@ -381,8 +381,8 @@ namespace SelvoTia
       // 2) if downloaded, ok
       // 3) if not downloaded, download it
 
-      string pathSubfolderMK = this.restFuncs.Archive + "\\ticket\\" + this.messagesList[e.RowIndex].ticket_id + subdir + this.messagesList[e.RowIndex].id_message;
-      string filenameMK = pathSubfolderMK + "\\" + this.messagesList[e.RowIndex].id_message + ".rtf";
+      string cachePath = this.restFuncs.Archive + "\\ticket\\" + this.messagesList[e.RowIndex].ticket_id + subdir + this.messagesList[e.RowIndex].id_message;
+      string fileName = cachePath + "\\" + this.messagesList[e.RowIndex].id_message + ".rtf";
 
 
       string type = "customer";
@@ -391,11 +391,11 @@ namespace SelvoTia
 
 
       string path = restFuncs.Url + "/" + type +"/download/docx/" + messagesList[e.RowIndex].ticket_id + "/" + this.messagesList[e.RowIndex].id_message;
-      if (File.Exists(filenameMK))
+      if (File.Exists(fileName))
       {
         try
         {
-          this.textControl.Load(filenameMK, TXTextControl.StreamType.RichTextFormat);
+          this.textControl.Load(fileName, TXTextControl.StreamType.RichTextFormat);
         }
         catch
         {
@@ -404,7 +404,7 @@ namespace SelvoTia
       }
       else
       {
-        System.IO.Directory.CreateDirectory(pathSubfolderMK);
+        System.IO.Directory.CreateDirectory(cachePath);
         WebClient webClient = new WebClient();
         webClient.Headers["Authorization"] = this.restFuncs.BasicAuth;
 
@@ -413,14 +413,14 @@ namespace SelvoTia
         this.progressBarDownload.Show();
         this.labelDownload.Show();
 
-        this.ipc_filename = filenameMK;
+        this.ipc_filename = fileName;
 
         webClient.DownloadFileCompleted += new System.ComponentModel.AsyncCompletedEventHandler(DownloadCompleted);
-        webClient.DownloadProgressChanged += new DownloadProgressChangedEventHandler(DownloadProgess);
+        webClient.DownloadProgressChanged += new DownloadProgressChangedEventHandler(DownloadProgress);
 
         try
         {
-          webClient.DownloadFileAsync(uri, filenameMK, filenameMK);
+          webClient.DownloadFileAsync(uri, fileName, fileName);
         }
         catch
         {
@@ -455,7 +455,7 @@ namespace SelvoTia
       this.progressBarDownload.Hide();
     }
 
-    void DownloadProgess(object sender, DownloadProgressChangedEventArgs e)
+    void DownloadProgress(object sender, DownloadProgressChangedEventArgs e)
     {
       progressBarDownload.Value = e.ProgressPercentage;
     }
@@ -497,15 +497,15 @@ namespace SelvoTia
           if (this.messagesList[e.RowIndex].type == SelvoTiaMessage.Type.Note)
             subdir = "note";
 
-          string pathSubfolderMK = this.restFuncs.Archive + "\\ticket\\" + this.messagesList[e.RowIndex].ticket_id + "\\" + subdir + "\\" +  this.messagesList[e.RowIndex].id_message + "\\";
-          string filenameMK = this.messagesList[e.RowIndex].id_message + ".zip";
+          string cachePath = this.restFuncs.Archive + "\\ticket\\" + this.messagesList[e.RowIndex].ticket_id + "\\" + subdir + "\\" +  this.messagesList[e.RowIndex].id_message + "\\";
+          string fileName = this.messagesList[e.RowIndex].id_message + ".zip";
 
           if (folderBrowserDialog.ShowDialog() != DialogResult.OK)
             return;
           string export_directory = folderBrowserDialog.SelectedPath + "\\";
-          if (!File.Exists(pathSubfolderMK + filenameMK))
+          if (!File.Exists(cachePath + fileName))
           {
-            System.IO.Directory.CreateDirectory(pathSubfolderMK);
+            System.IO.Directory.CreateDirectory(cachePath);
             WebClient webClient = new WebClient();
             webClient.Headers["Authorization"] = this.restFuncs.BasicAuth;
 
@@ -513,14 +513,14 @@ namespace SelvoTia
             this.progressBarDownload.Show();
             this.labelDownload.Show();
 
-            this.ipc_filename = filenameMK;
+            this.ipc_filename = fileName;
 
             webClient.DownloadFileCompleted += new System.ComponentModel.AsyncCompletedEventHandler(DownloadAttachmentCompleted);
-            webClient.DownloadProgressChanged += new DownloadProgressChangedEventHandler(DownloadProgess);
+            webClient.DownloadProgressChanged += new DownloadProgressChangedEventHandler(DownloadProgress);
 
             try
             {
-              webClient.DownloadFile(uri, pathSubfolderMK + filenameMK);
+              webClient.DownloadFile(uri, cachePath + fileName);
               DownloadAttachmentCompleted(webClient, null);
             }
             catch
@@ -534,20 +534,20 @@ namespace SelvoTia
             }
           }
 
-          if (File.Exists(export_directory + filenameMK)) 
+          if (File.Exists(export_directory + fileName)) 
           {
-            DialogResult dialog1 = MessageBox.Show("The file already exist.\nDo you like to overwrite it?", "Notice", MessageBoxButtons.YesNo );
-            if (dialog1 == DialogResult.Yes)
+            DialogResult answer = MessageBox.Show("The file already exist.\nDo you like to overwrite it?", "Notice", MessageBoxButtons.YesNo );
+            if (answer == DialogResult.Yes)
             {
-              File.Delete(export_directory + filenameMK);
-              File.Copy(pathSubfolderMK + filenameMK, export_directory + filenameMK);
+              File.Delete(export_directory + fileName);
+              File.Copy(cachePath + fileName, export_directory + fileName);
             }
 
           }
           else 
           {
             System.IO.Directory.CreateDirectory(export_directory);
-            File.Copy(pathSubfolderMK + filenameMK, export_directory + filenameMK);
+            File.Copy(cachePath + fileName, export_directory + fileName);
           }
 
 

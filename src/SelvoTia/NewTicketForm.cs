@@ -130,8 +130,8 @@ namespace SelvoTia
 
                     if (result_Message.Result)
                     {
-                        SelvoTiaResult start = restFuncs.AgentTicketMessageUploadDocx(ticketId, result_Message.Data["id"], Application.StartupPath + @"\TMP\", "Message.rtf");
-                        if (start.Result)
+                        SelvoTiaResult resultUpload = restFuncs.AgentTicketMessageUploadDocx(ticketId, result_Message.Data["id"], Application.StartupPath + @"\TMP\", "Message.rtf");
+                        if (resultUpload.Result)
                         {
                             string archivingPath = restFuncs.Archive + @"\ticket\" + ticketId + @"\message\" + result_Message.Data["id"];
                             Directory.CreateDirectory(archivingPath);

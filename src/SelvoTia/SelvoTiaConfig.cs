@@ -116,10 +116,10 @@ namespace SelvoTia
             get
             {
                 XDocument doc = XDocument.Load(@"SelvoTiaConfig.xml");
-                IEnumerable<string> agent =
-                    from customer in doc.Descendants("agent")
-                    select customer.Element("email").Attribute("value").Value;
-                return agent.First();
+                IEnumerable<string> agents =
+                    from agent in doc.Descendants("agent")
+                    select agent.Element("email").Attribute("value").Value;
+                return agents.First();
             }
             set
             {
@@ -137,10 +137,10 @@ namespace SelvoTia
             get
             {
                 XDocument doc = XDocument.Load(@"SelvoTiaConfig.xml");
-                IEnumerable<string> agent =
-                    from customer in doc.Descendants("agent")
-                    select customer.Element("keycode").Attribute("value").Value;
-                return agent.First();
+                IEnumerable<string> agents =
+                    from agent in doc.Descendants("agent")
+                    select agent.Element("keycode").Attribute("value").Value;
+                return agents.First();
             }
             set
             {
@@ -158,10 +158,10 @@ namespace SelvoTia
             get
             {
                 XDocument doc = XDocument.Load(@"SelvoTiaConfig.xml");
-                IEnumerable<string> agent =
-                    from customer in doc.Descendants("agent")
-                    select customer.Element("registered").Attribute("value").Value;
-                return agent.First();
+                IEnumerable<string> agents =
+                    from agent in doc.Descendants("agent")
+                    select agent.Element("registered").Attribute("value").Value;
+                return agents.First();
             }
             set
             {
@@ -179,10 +179,10 @@ namespace SelvoTia
             get
             {
                 XDocument doc = XDocument.Load(@"SelvoTiaConfig.xml");
-                IEnumerable<string> agent =
-                    from customer in doc.Descendants("agent")
-                    select customer.Element("server").Attribute("url").Value;
-                return agent.First();
+                IEnumerable<string> agents =
+                    from agent in doc.Descendants("agent")
+                    select agent.Element("server").Attribute("url").Value;
+                return agents.First();
             }
             set
             {
@@ -200,10 +200,10 @@ namespace SelvoTia
             get
             {
                 XDocument doc = XDocument.Load(@"SelvoTiaConfig.xml");
-                IEnumerable<string> agent =
-                    from customer in doc.Descendants("agent")
-                    select customer.Element("cache").Attribute("path").Value;
-                return agent.First();
+                IEnumerable<string> agents =
+                    from agent in doc.Descendants("agent")
+                    select agent.Element("cache").Attribute("path").Value;
+                return agents.First();
             }
             set
             {
