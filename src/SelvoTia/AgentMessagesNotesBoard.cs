@@ -32,8 +32,6 @@ namespace SelvoTia
     private Thread t;
     private ThreadStart ts;
 
-    private string ipc_filename;
-
     private SynchronizationContext context;
 
     private int lastColumnIndex;
@@ -163,7 +161,6 @@ namespace SelvoTia
       this.restFuncs = restFuncs;
       this.messagesList = new BindingList<SelvoTiaMessage>();
       this.ticket_id = ticket_id;
-      this.ipc_filename = "";
 
       this.labelDownload.Hide();
       this.progressBarDownload.Hide();
@@ -413,8 +410,6 @@ namespace SelvoTia
         this.progressBarDownload.Show();
         this.labelDownload.Show();
 
-        this.ipc_filename = fileName;
-
         webClient.DownloadFileCompleted += new System.ComponentModel.AsyncCompletedEventHandler(DownloadCompleted);
         webClient.DownloadProgressChanged += new DownloadProgressChangedEventHandler(DownloadProgress);
 
@@ -512,8 +507,6 @@ namespace SelvoTia
             Uri uri = new Uri(restFuncs.Url + "/" + type + "/download/" + subdir + "/zip/" + this.messagesList[e.RowIndex].ticket_id + "/" + this.messagesList[e.RowIndex].id_message);
             this.progressBarDownload.Show();
             this.labelDownload.Show();
-
-            this.ipc_filename = fileName;
 
             webClient.DownloadFileCompleted += new System.ComponentModel.AsyncCompletedEventHandler(DownloadAttachmentCompleted);
             webClient.DownloadProgressChanged += new DownloadProgressChangedEventHandler(DownloadProgress);

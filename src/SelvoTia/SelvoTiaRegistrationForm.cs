@@ -24,7 +24,6 @@ namespace SelvoTia
         {
             //Initializes the UI
             InitializeComponent();
-            var rm = new System.Resources.ResourceManager("SelvoTia.SelvoTia", System.Reflection.Assembly.GetExecutingAssembly());
 
             //Initialize member fields to be used later
             validationResults = new Dictionary<Control, bool>();
