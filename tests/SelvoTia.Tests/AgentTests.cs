@@ -10,7 +10,7 @@ using Xunit;
 
 namespace SelvoTia.Tests
 {
-    // The agent's windows: jobs 8 to 10.
+    // The agent's windows: the ticket list, a new ticket and the ticket board.
     public class AgentTests
     {
         public AgentTests()

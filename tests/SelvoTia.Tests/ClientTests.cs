@@ -10,7 +10,7 @@ using Xunit;
 
 namespace SelvoTia.Tests
 {
-    // The customer's windows: jobs 3 to 7.
+    // The customer's windows: the ticket list, a new request, the messages window, the connection test and the registration test.
     public class ClientTests
     {
         public ClientTests()
