@@ -271,7 +271,7 @@ namespace HelpdeskServer
         static byte[] FilePart(byte[] body, string contentType)
         {
             string boundary = "--" + contentType.Substring(contentType.IndexOf("boundary=") + 9);
-            string text = Encoding.GetEncoding(28591).GetString(body);
+            string text = Encoding.GetEncoding("iso-8859-1").GetString(body);
             int start = text.IndexOf("\r\n\r\n", text.IndexOf(boundary)) + 4;
             int end = text.IndexOf("\r\n" + boundary, start);
             return body.Skip(start).Take(end - start).ToArray();
